@@ -159,7 +159,7 @@ namespace myZedGraph
 
             //온도 범위 text 설정
             TextObj[] txtObj = new TextObj[5];
-            // Five labels are placed at min + step*i in axis-fraction coordinates, so their
+            // Five labels are placed at min + step*i in chart-fraction coordinates, so their
             // positions stay fixed whatever the scale range.
             for (int i = 0; i < 5; i++)
             {
@@ -168,7 +168,7 @@ namespace myZedGraph
                 txtObj[i].FontSpec.Size = 24;
                 txtObj[i].FontSpec.Border.IsVisible = false;
                 txtObj[i].FontSpec.Fill = new Fill(Color.FromArgb(0, 225, 225, 225));
-                txtObj[i].Location = new Location(0.62 + i * 0.175, 0.82, CoordType.AxisFraction);
+                txtObj[i].Location = new Location(0.62 + i * 0.175, 0.82, CoordType.ChartFraction);
                 Pane.GraphObjList.Add(txtObj[i]);
             }
 
