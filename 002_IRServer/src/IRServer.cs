@@ -10,7 +10,6 @@ using SharpShell;
 using SharpShell.Diagnostics;
 using SharpShell.Attributes;
 using System.Runtime.InteropServices;
-using ErrorReporting;
 using Microsoft.Win32;
 
 namespace IRServer

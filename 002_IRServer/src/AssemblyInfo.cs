@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests call Program/ServerTools (internal).
+[assembly: InternalsVisibleTo("TorreVex.Tests")]
