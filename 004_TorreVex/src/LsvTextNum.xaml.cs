@@ -18,13 +18,13 @@ namespace TorreVex
         public delegate void NumChange();
 
         public static readonly DependencyProperty IsSelectProperty = DependencyProperty
-            .Register("IsSelect", typeof(bool), typeof(LsvTextNum), new UIPropertyMetadata(null));
+            .Register("IsSelect", typeof(bool), typeof(LsvTextNum), new UIPropertyMetadata(false));
 
         /// <summary>
         /// 当前数值
         /// </summary>
         public static readonly DependencyProperty NumProperty = DependencyProperty.
-            Register("Num", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(null));
+            Register("Num", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(0f));
 
         public static readonly DependencyProperty UnitProperty = DependencyProperty.
             Register("Unit", typeof(string), typeof(LsvTextNum), new UIPropertyMetadata(null));
@@ -33,19 +33,19 @@ namespace TorreVex
         /// 最大数值
         /// </summary>
         public static readonly DependencyProperty MaxNumProperty = DependencyProperty.
-            Register("MaxNum", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(null));
+            Register("MaxNum", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(0f));
 
         /// <summary>
         /// 最小数值
         /// </summary>
         public static readonly DependencyProperty MinNumProperty = DependencyProperty.
-            Register("MinNum", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(null));
+            Register("MinNum", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(0f));
 
         /// <summary>
         /// 步进大小
         /// </summary>
         public static readonly DependencyProperty SizeProperty = DependencyProperty.
-            Register("Size", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(null));
+            Register("Size", typeof(float), typeof(LsvTextNum), new UIPropertyMetadata(0f));
 
         public static readonly DependencyProperty formatProperty = DependencyProperty.Register("format",
             typeof(string), typeof(LsvTextNum), new UIPropertyMetadata(null));

@@ -18,7 +18,6 @@ using System.Windows.Controls.Primitives;
 using IRImageView;
 using IRMeterLibrary;
 using System.Threading;
-using TorreVex.Setting;
 using itext_4._2._0;
 namespace TorreVex
 {
@@ -524,18 +523,18 @@ namespace TorreVex
                 page.IrPic.ShowTemp = Convert.ToBoolean(xConfig.ReadConfig("ShowTemp"));
                 page.IrPic.ShowDefaulMaxMin= Convert.ToBoolean(xConfig.ReadConfig("ShowMaxMinTemp"));
                  bool temp_flag=false;
-                var tep_type = IRImageView.TempType.CTemp;
-                // Maps the configured unit to the viewer's enum. °F corresponds to ATemp.
+                var tep_type = IRImageView.TempType.TEMP_TYPE_C;
+                // Maps the configured unit to the viewer's enum. °F corresponds to TEMP_TYPE_F.
                 switch (itext_4._2._0.Templates.TempUnit)
                 {
-                    case "°C": tep_type = IRImageView.TempType.CTemp;
+                    case "°C": tep_type = IRImageView.TempType.TEMP_TYPE_C;
                         break;
-                    case "°F": tep_type = IRImageView.TempType.ATemp;
+                    case "°F": tep_type = IRImageView.TempType.TEMP_TYPE_F;
                         break;
-                    case "K": tep_type = IRImageView.TempType.KTemp;
+                    case "K": tep_type = IRImageView.TempType.TEMP_TYPE_K;
                         break;
                     default:
-                        tep_type = IRImageView.TempType.CTemp;
+                        tep_type = IRImageView.TempType.TEMP_TYPE_C;
                         break;
                 }
                 // Values are converted only when the unit actually changed. GetTemp converts from
@@ -1001,7 +1000,7 @@ namespace TorreVex
                 TabPage page = (TabPage)((Wpf.Controls.TabItem)(Tabcontrol.Items[index])).Content;
                 if (page != null)
                 {
-                    switch (page.index)
+                    switch (page.Index)
                     {
                         case 0: btnImg.IsChecked = true;
                             break;

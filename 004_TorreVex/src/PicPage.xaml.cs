@@ -16,7 +16,7 @@ namespace TorreVex
     public partial class picPage : Page
     {
         public static readonly DependencyProperty ColorTypeProperty = DependencyProperty
-             .Register("ColorType", typeof(int), typeof(picPage), new UIPropertyMetadata(null));
+             .Register("ColorType", typeof(int), typeof(picPage), new UIPropertyMetadata(0));
         public IRPictureBoxLibrary irPic;
         public picPage()
         {

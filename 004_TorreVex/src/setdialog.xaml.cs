@@ -5,8 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using itext_4._2._0;
 using WinForm = System.Windows.Forms;
-using Thtlink;
-using TELVERIA;
 
 namespace TorreVex
 {
