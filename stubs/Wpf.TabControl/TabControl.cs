@@ -66,6 +66,16 @@ namespace Wpf.Controls
         public event EventHandler<TabItemCancelEventArgs> TabItemClosing;
         public event EventHandler<TabItemEventArgs> TabItemClosed;
 
+        /// <summary>
+        /// A tab that is added becomes the selected one, so its content is SelectedContent at once.
+        /// </summary>
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
+                SelectedItem = e.NewItems[0];
+        }
+
         public void Close(TabItem item)
         {
             TabItemCancelEventArgs closing = new TabItemCancelEventArgs(item);
