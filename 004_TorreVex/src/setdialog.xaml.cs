@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using itext_4._2._0;
@@ -286,6 +287,19 @@ namespace TorreVex
             xmlconfig.WriteConfig("Lock", chkLock.IsChecked.ToString());
             xmlconfig.WriteConfig("ShowTemp", chkShowTemp.IsChecked.ToString());
             xmlconfig.WriteConfig("ShowMaxMinTemp", chkMaxTemp.IsChecked.ToString());
+        }
+
+        /// <summary>
+        /// Each colour button opens its popup (IsOpen is bound to the button's IsChecked). The
+        /// colour picked there, or set by Window_Loaded_1 from the config, becomes the button's
+        /// Background, which Window_Closed_1 saves, and the popup closes. The buttons start White,
+        /// the picker's own first colour, because setting that colour raises no change.
+        /// </summary>
+        private void ColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
+        {
+            Popup popup = (Popup)((FrameworkElement)sender).Parent;
+            ((Control)popup.PlacementTarget).Background = new SolidColorBrush(e.NewValue);
+            popup.IsOpen = false;
         }
 
         private void cboSkin_SelectionChanged(object sender, SelectionChangedEventArgs e)
