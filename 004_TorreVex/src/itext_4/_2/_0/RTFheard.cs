@@ -101,13 +101,13 @@ namespace itext_4._2._0
                     table1.DefaultCell.VerticalAlignment = Cell.ALIGN_TOP;
                     // Every picture is scaled to fit 250 by 200 points while keeping its aspect
                     // ratio, so a 640x480 image becomes 250x187.5.
-                    Image img = iTextSharp.text.Image.GetInstance(irbox.GetIRDrawImage(), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    Image img = iTextSharp.text.Image.GetInstance(ImageBytes(irbox.GetIRDrawImage(), System.Drawing.Imaging.ImageFormat.Jpeg));
                     img.ScaleToFit(250f, 200f);
                     table1.AddCell(new Cell(img));
                     foreach (DrawIRObj.IRLineObj item in list_IRLine)
                     {
                         DrawIRObj.IRLineObj irbase = item;
-                        Image img1 = Image.GetInstance(Graph(irbox, irbase), System.Drawing.Imaging.ImageFormat.Jpeg);
+                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, irbase), System.Drawing.Imaging.ImageFormat.Jpeg));
                         img1.ScaleToFit(250f, 200f);
                         table1.AddCell(new Cell(img1));
                     }
@@ -115,7 +115,7 @@ namespace itext_4._2._0
                     {
                         // The area chart also takes the color array, while the line chart overload
                         // takes only the picture box and the line.
-                        Image img1 = Image.GetInstance(Graph(irbox, item, m_iColorArray), System.Drawing.Imaging.ImageFormat.Jpeg);
+                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, item, m_iColorArray), System.Drawing.Imaging.ImageFormat.Jpeg));
                         img1.ScaleToFit(250f, 200f);
                         table1.AddCell(new Cell(img1));
                     }
