@@ -15,7 +15,6 @@ namespace TorreVex.Tests
 {
     // ColorView on the 4 x 3 image of IrFile (20.0 to 40.0, four pixels at 20.0); its bars, plot and labels are
     // private, so they are read by reflection.
-    [Collection("WinForms")]
     public class ColorViewTests
     {
         class View : ColorView

@@ -10,42 +10,6 @@ using Xunit;
 
 namespace TorreVex.Tests
 {
-    // A 4 x 3 IR file in the library's layout (header, temperatures, no visible image, objects):
-    //   20.0  21.0  22.44 23.0
-    //   20.0  25.0  30.0  20.0
-    //   24.0  24.0  20.0  40.0
-    // with point 1 at (1,1), line 1 from (0,1) to (3,1) and area 1 from (1,0) to (2,1).
-    static class IrFile
-    {
-        public static readonly float[] Temps = { 20f, 21f, 22.44f, 23f, 20f, 25f, 30f, 20f, 24f, 24f, 20f, 40f };
-
-        public static string Write()
-        {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".irt");
-            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write((ushort)4); w.Write((ushort)3); w.Write(0);
-                foreach (float f in new[] { 0.95f, 1.5f, 21f, 22f, 50f }) w.Write(f); // Emiss, Dist, Ref_Temp, Env, Humid
-                foreach (var s in new[] { Tuple.Create("20240102030405", 16), Tuple.Create("IR160", 32), Tuple.Create("SN0001", 32), Tuple.Create("TorreVex", 32) })
-                    w.Write(Encoding.ASCII.GetBytes(s.Item1.PadRight(s.Item2, '\0')));
-                foreach (float t in Temps) w.Write(t);
-                w.Write(0);
-                short[][] objs = { new short[] { 0, 1, 1, 1, 0, 0 }, new short[] { 1, 1, 0, 1, 3, 1 }, new short[] { 2, 1, 1, 0, 2, 1 } };
-                w.Write(objs.Length);
-                foreach (short[] o in objs) { w.Write((byte)o[0]); for (int i = 1; i < 6; i++) w.Write(o[i]); }
-            }
-            return path;
-        }
-
-        public static IRPictureBoxLibrary Open(string path)
-        {
-            IRPictureBoxLibrary pic = new IRPictureBoxLibrary();
-            Assert.True(pic.OpenImage(path));
-            return pic;
-        }
-    }
-
-    [Collection("WinForms")]
     public class IRLibraryTests
     {
         [Fact]

@@ -55,7 +55,7 @@ namespace TorreVex.Tests
             Dictionary<string, RmaImage> dic = new Dictionary<string, RmaImage>();
             foreach (string name in new[] { "a.irt", "b.irt" })
             {
-                string path = IrFile.Write(Path.Combine(dir, name));
+                string path = IrFile.WriteScene(Path.Combine(dir, name));
                 dic.Add(path, new RmaImage(path, "Header of " + name));
             }
             Templates.ProjectName = "Plant survey";
@@ -78,7 +78,7 @@ namespace TorreVex.Tests
         [Fact]
         public void WpfCreatRTFWritesTheTablesAndASubjectThatReopensToTheSameFields()
         {
-            string path = IrFile.Write(Path.Combine(dir, "c.irt"));
+            string path = IrFile.WriteScene(Path.Combine(dir, "c.irt"));
             IRPictureBoxLibrary irbox = new IRPictureBoxLibrary();
             irbox.OpenImage(path);
             Dictionary<string, RmaImage> dic = new Dictionary<string, RmaImage> { { path, new RmaImage(path, "") } };
