@@ -667,11 +667,11 @@ namespace TorreVex
                       xConfig.WriteConfig("ComTel", page.ReportPage.txtCom4.Text);
                       xConfig.WriteConfig("ComEmail", page.ReportPage.txtCom5.Text);
                       string rplogo = "";
-                      if (page.ReportPage.ImgLogo.Source != null)
+                      if (page.ReportPage.ImgLogo.Source as BitmapImage != null)
                       {
                           // Only a logo loaded from a URI is stored. Its path is read back as
                           // rpLogo the next time a report view opens.
-                          rplogo = ((BitmapImage)(page.ReportPage.ImgLogo.Source)).UriSource.AbsolutePath;
+                          rplogo = ((BitmapImage)(page.ReportPage.ImgLogo.Source)).UriSource.LocalPath;
                       }
 
                       xConfig.WriteConfig("rpLogo", rplogo);
@@ -807,7 +807,8 @@ namespace TorreVex
                             Hashtable projectsHash = new Hashtable();
                             for (int i = 0; i < ss.Length - 1; i++)
                             {
-                                string[] s2 = ss[i].Split(':');
+                                string[] s2 = ss[i].Split(new char[] { ':' }, 2);
+                                // The key ends at the first ':'; the value may hold more (a time).
                                 // A duplicate key makes Hashtable.Add throw. A segment without ':'
                                 // throws on s2[1].
                                 projectsHash.Add(s2[0], s2[1]);

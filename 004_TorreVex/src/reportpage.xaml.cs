@@ -77,6 +77,7 @@ namespace TorreVex
             txtCus3.Text = "";
             txtCus4.Text = "";
             txtCus5.Text = "";
+            txtCus6.Text = "";
 
             txtData1.Text = "";
             txtData3.Text = "";

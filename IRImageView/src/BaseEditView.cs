@@ -18,8 +18,8 @@ namespace IRImageView
     /// </summary>
     public class ImageType
     {
-        public const int Onlyvisible = 0;
-        public const int Onlyir = 1;
+        public const int Onlyir = 0;
+        public const int Onlyvisible = 1;
         public const int ALL = 2;
     }
 

@@ -35,7 +35,9 @@ namespace Wpf.Controls
         {
             FrameworkElementFactory panel = new FrameworkElementFactory(typeof(StackPanel));
             panel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
-            panel.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
+            FrameworkElementFactory header = new FrameworkElementFactory(typeof(ContentPresenter));
+            header.SetBinding(ContentPresenter.ContentProperty, new System.Windows.Data.Binding());
+            panel.AppendChild(header);
             FrameworkElementFactory close = new FrameworkElementFactory(typeof(Button));
             close.SetValue(ContentControl.ContentProperty, "×");
             close.SetValue(FrameworkElement.MarginProperty, new Thickness(4, 0, 0, 0));

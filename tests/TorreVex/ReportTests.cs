@@ -87,7 +87,7 @@ namespace TorreVex.Tests
             Templates.clearComplete();
             Templates.type = 2;
             Templates.ProjectName = "Roof";
-            Templates.MeasurementDate = "2024-01-02";
+            Templates.MeasurementDate = "1/2/2024 3:04:05 AM";
             Templates.ReportDate = "2024-02-03";
             Templates.Model = "IR160";
             Templates.SerialNum = "SN0001";
@@ -119,12 +119,12 @@ namespace TorreVex.Tests
             Hashtable projectsHash = new Hashtable();
             for (int i = 0; i < ss.Length - 1; i++)
             {
-                string[] s2 = ss[i].Split(':');
+                string[] s2 = ss[i].Split(new char[] { ':' }, 2);
                 projectsHash.Add(s2[0], s2[1]);
             }
             string ss1 = Encoding.UTF8.GetString(Convert.FromBase64String(ss[ss.Length - 1]));
             Assert.Equal(path, ss1.Split(',')[0].Split('=')[1].Replace("\\\\", "\\"));
-            string[] fields = { "Type", "2", "ProjectName", "Roof", "MeasurementDate", "2024-01-02", "ReportDate", "2024-02-03",
+            string[] fields = { "Type", "2", "ProjectName", "Roof", "MeasurementDate", "1/2/2024 3:04:05 AM", "ReportDate", "2024-02-03",
                 "Model", "IR160", "SerialNum", "SN0001", "Manufacture", "Maker", "CusName", "Ann", "CusAddress", "1 Road",
                 "CusCity", "Town", "MeasureName", "Bob", "MeasureAddress", "2 Road", "MeasureCity", "City", "ComName", "Co",
                 "ComAddress", "3 Road", "ComCity", "Port", "ComTel", "123", "ComEmail", "a@b.c",
