@@ -60,6 +60,39 @@ namespace TorreVex.Tests
             Assert.Equal(25f, pic.ListPoint[0].Tempobj.AvgTemp);
         }
 
+        /// <summary>
+        /// As the video dialog reads a camera frame: the frame in the palette over its own range,
+        /// its hottest and coldest pixels, a point, and a line's and an area's extremes with their pixels.
+        /// </summary>
+        [Fact]
+        public void CameraFrameGivesItsImageAndTheShapesTemperaturesAndPositions()
+        {
+            float[] temps = Enumerable.Repeat(20f, 640 * 480).ToArray();
+            temps[50 * 640 + 100] = 50f;
+            temps[400 * 640 + 600] = 5f;
+            temps[10 * 640 + 15] = 30f;
+            temps[10 * 640 + 12] = 12f;
+            temps[207 * 640 + 305] = 40f;
+            temps[203 * 640 + 301] = 15f;
+            IRPictureBoxLibrary frame = new IRPictureBoxLibrary();
+            frame.OpenFrame(640, 480, temps);
+            IrImageLibrary lib = frame.IRImageLibrary;
+
+            Assert.Equal(new object[] { 50f, new Point(100, 50), 5f, new Point(600, 400), 30f },
+                new object[] { lib.RectMaxTemp, frame.MaxPoint, lib.RectMinTemp, frame.MinPoint, lib.GetTemp(15, 10) });
+            int[,] palette = lib.ColorArray;
+            Bitmap image = (Bitmap)frame.IrImage;
+            Assert.Equal(Color.FromArgb(palette[255, 0], palette[255, 1], palette[255, 2]), image.GetPixel(100, 50));
+            Assert.Equal(Color.FromArgb(palette[0, 0], palette[0, 1], palette[0, 2]), image.GetPixel(600, 400));
+            DrawIRObj.IRLineObj line = new DrawIRObj.IRLineObj { X1 = 10, Y1 = 10, X2 = 20, Y2 = 10 };
+            line.Compute(lib);
+            DrawIRObj.IRRectObj area = new DrawIRObj.IRRectObj { X1 = 300, Y1 = 200, X2 = 310, Y2 = 210 };
+            area.Compute(lib);
+            Assert.Equal(new object[] { 30f, new Point(15, 10), 12f, new Point(12, 10), 40f, new Point(305, 207), 15f, new Point(301, 203) },
+                new object[] { line.Tempobj.MaxTemp, line.MaxPoint, line.Tempobj.MinTemp, line.MinPoint,
+                    area.Tempobj.MaxTemp, area.MaxPoint, area.Tempobj.MinTemp, area.MinPoint });
+        }
+
         [Fact]
         public void HistogramAndDisplayRangeFollowTheImage()
         {

@@ -59,10 +59,13 @@ namespace TorreVex
     }
 
     /// <summary>
-    /// A temperature of the live image (the overall maximum or minimum).
+    /// A temperature of the live image (the overall maximum or minimum) and where it lies, in
+    /// canvas pixels.
     /// </summary>
     public struct sPoint
     {
+        public double X;
+        public double Y;
         public double Temp;
     }
 

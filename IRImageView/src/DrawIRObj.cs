@@ -54,6 +54,12 @@ namespace IRImageView
             public List<float> TempList = new List<float>();
 
             /// <summary>
+            /// Image pixels of the first hottest and the first coldest temperature in TempList.
+            /// </summary>
+            public Point MaxPoint;
+            public Point MinPoint;
+
+            /// <summary>
             /// File record type: 0 point, 1 line, 2 area, 3 point-to-point.
             /// </summary>
             public abstract byte Type { get; }
@@ -63,21 +69,34 @@ namespace IRImageView
             /// </summary>
             public abstract string Name { get; }
 
-            protected abstract List<float> ReadTemps(IrImageLibrary lib);
+            /// <summary>
+            /// The image pixels the object covers: along a line, inside an area, or its points.
+            /// </summary>
+            protected abstract List<Point> ReadPixels();
 
             /// <summary>
             /// Reads the temperatures under the object and its statistics from the image.
             /// </summary>
             public virtual void Compute(IrImageLibrary lib)
             {
-                TempList = ReadTemps(lib);
+                TempList = new List<float>();
                 float sum = 0;
                 Tempobj.MaxTemp = float.MinValue;
                 Tempobj.MinTemp = float.MaxValue;
-                foreach (float temp in TempList)
+                foreach (Point p in ReadPixels())
                 {
-                    Tempobj.MaxTemp = Math.Max(Tempobj.MaxTemp, temp);
-                    Tempobj.MinTemp = Math.Min(Tempobj.MinTemp, temp);
+                    float temp = lib.GetTemp(p.X, p.Y);
+                    TempList.Add(temp);
+                    if (temp > Tempobj.MaxTemp)
+                    {
+                        Tempobj.MaxTemp = temp;
+                        MaxPoint = p;
+                    }
+                    if (temp < Tempobj.MinTemp)
+                    {
+                        Tempobj.MinTemp = temp;
+                        MinPoint = p;
+                    }
                     sum += temp;
                 }
                 Tempobj.AvgTemp = sum / TempList.Count;
@@ -123,18 +142,18 @@ namespace IRImageView
             }
 
             /// <summary>
-            /// One sample per pixel step from (x1, y1) to (x2, y2), both ends included.
+            /// One pixel per step from (x1, y1) to (x2, y2), both ends included.
             /// </summary>
-            protected static List<float> LineTemps(IrImageLibrary lib, int x1, int y1, int x2, int y2)
+            protected static List<Point> LinePixels(int x1, int y1, int x2, int y2)
             {
-                List<float> temps = new List<float>();
+                List<Point> pixels = new List<Point>();
                 int steps = Math.Max(Math.Abs(x2 - x1), Math.Abs(y2 - y1));
                 for (int i = 0; i <= steps; i++)
                 {
                     double t = steps == 0 ? 0 : (double)i / steps;
-                    temps.Add(lib.GetTemp((int)Math.Round(x1 + (x2 - x1) * t), (int)Math.Round(y1 + (y2 - y1) * t)));
+                    pixels.Add(new Point((int)Math.Round(x1 + (x2 - x1) * t), (int)Math.Round(y1 + (y2 - y1) * t)));
                 }
-                return temps;
+                return pixels;
             }
         }
 
@@ -143,9 +162,9 @@ namespace IRImageView
             public override byte Type { get { return 0; } }
             public override string Name { get { return "P"; } }
 
-            protected override List<float> ReadTemps(IrImageLibrary lib)
+            protected override List<Point> ReadPixels()
             {
-                return new List<float> { lib.GetTemp(X1, Y1) };
+                return new List<Point> { new Point(X1, Y1) };
             }
 
             public override double Distance(PointF p)
@@ -173,9 +192,9 @@ namespace IRImageView
             public override byte Type { get { return 1; } }
             public override string Name { get { return "L"; } }
 
-            protected override List<float> ReadTemps(IrImageLibrary lib)
+            protected override List<Point> ReadPixels()
             {
-                return LineTemps(lib, X1, Y1, X2, Y2);
+                return LinePixels(X1, Y1, X2, Y2);
             }
 
             public override double Distance(PointF p)
@@ -197,13 +216,13 @@ namespace IRImageView
             public override byte Type { get { return 2; } }
             public override string Name { get { return "A"; } }
 
-            protected override List<float> ReadTemps(IrImageLibrary lib)
+            protected override List<Point> ReadPixels()
             {
-                List<float> temps = new List<float>();
+                List<Point> pixels = new List<Point>();
                 for (int y = Math.Min(Y1, Y2); y <= Math.Max(Y1, Y2); y++)
                     for (int x = Math.Min(X1, X2); x <= Math.Max(X1, X2); x++)
-                        temps.Add(lib.GetTemp(x, y));
-                return temps;
+                        pixels.Add(new Point(x, y));
+                return pixels;
             }
 
             public override double Distance(PointF p)
@@ -231,9 +250,9 @@ namespace IRImageView
             public override byte Type { get { return 3; } }
             public override string Name { get { return "D"; } }
 
-            protected override List<float> ReadTemps(IrImageLibrary lib)
+            protected override List<Point> ReadPixels()
             {
-                return new List<float> { lib.GetTemp(X1, Y1), lib.GetTemp(X2, Y2) };
+                return new List<Point> { new Point(X1, Y1), new Point(X2, Y2) };
             }
 
             public override void Compute(IrImageLibrary lib)

@@ -68,8 +68,24 @@ namespace IRMeterLibrary
         {
             if (!ReadFile(path))
                 return false;
+            Open(Path.GetFileName(path));
+            return true;
+        }
+
+        /// <summary>
+        /// Opens a live frame (e.g. a camera's) as OpenFile opens a file: width x height
+        /// temperatures in degrees Celsius, row by row.
+        /// </summary>
+        public void OpenFrame(int width, int height, float[] temps)
+        {
+            SetTempData(width, height, temps);
+            Open("");
+        }
+
+        private void Open(string fileName)
+        {
             m_fileHandle = ++handleCount;
-            m_fileName = Path.GetFileName(path);
+            m_fileName = fileName;
 
             m_rectMaxTemp = float.MinValue;
             m_rectMinTemp = float.MaxValue;
@@ -94,7 +110,6 @@ namespace IRMeterLibrary
                 IrColorUpdata(m_fileHandle, m_fileName, m_colorType, m_colorArray);
             if (IrOpenEvent != null)
                 IrOpenEvent(m_fileHandle, m_fileName);
-            return true;
         }
 
         /// <summary>

@@ -137,6 +137,20 @@ namespace IRMeterLibrary
         }
 
         /// <summary>
+        /// Takes a frame in place of a file's data, e.g. a camera's live image: width x height
+        /// temperatures in degrees Celsius, row by row, with no visible image and no objects.
+        /// </summary>
+        protected void SetTempData(int width, int height, float[] temps)
+        {
+            m_header.Width = (ushort)width;
+            m_header.Height = (ushort)height;
+            m_temps = temps;
+            m_visibleData = null;
+            m_visibleImage = null;
+            m_objects = new List<IR160struct.IR_Obj_t>();
+        }
+
+        /// <summary>
         /// Writes the file back where it was read from, with the current header and the given
         /// measurement objects in place of the old ones.
         /// </summary>

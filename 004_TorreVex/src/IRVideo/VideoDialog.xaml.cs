@@ -1,15 +1,131 @@
+using System;
 using System.Windows;
+using System.Windows.Input;
+using System.Windows.Threading;
+using IRImageView;
+using IRMeterLibrary;
 
 namespace TorreVex.IRVideo
 {
     /// <summary>
-    /// Live image dialog: an objCanvas over the image, with buttons that arm its draw types.
+    /// Live image dialog: the camera's frames in the IR palette under an objCanvas, with buttons
+    /// that arm its draw types. Each frame sets the temperatures the canvas draws; each change of
+    /// the shapes sends them to the camera.
     /// </summary>
     public partial class VideoDialog : Window
     {
+        private IRCamera.Camera camera = new IRCamera.Camera();
+        // Renders the frames and reads their temperatures; it is never shown.
+        private IRPictureBoxLibrary frame = new IRPictureBoxLibrary();
+        private DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(333) };
+
         public VideoDialog()
         {
             InitializeComponent();
+            timer.Tick += timer_Tick;
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (camera.Connect())
+                timer.Start();
+            else
+                txtState.Text = "The camera is not connected.";
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            timer.Stop();
+            camera.Disconnect();
+            frame.Dispose();
+        }
+
+        /// <summary>
+        /// Shows the camera's frame and sets the frame's, the points', the lines' and the areas'
+        /// temperatures; positions go between the canvas and the frame by ChangeXY and ReverseXY.
+        /// </summary>
+        private void timer_Tick(object sender, EventArgs e)
+        {
+            frame.OpenFrame((int)canvas.orginWidth, (int)canvas.orginHeight, camera.GetFrame());
+            image.Source = MainWindow.BitmapToImageSource((System.Drawing.Bitmap)frame.IrImage);
+            IrImageLibrary lib = frame.IRImageLibrary;
+
+            Point p = ToCanvas(frame.MaxPoint);
+            canvas.MaxTemp = new sPoint { X = p.X, Y = p.Y, Temp = lib.RectMaxTemp };
+            p = ToCanvas(frame.MinPoint);
+            canvas.MinTemp = new sPoint { X = p.X, Y = p.Y, Temp = lib.RectMinTemp };
+
+            foreach (Pointobj point in canvas.Pointlist)
+            {
+                p = canvas.ReverseXY(point.X, point.Y);
+                point.Temp = lib.GetTemp((int)p.X, (int)p.Y);
+            }
+            Point max, min;
+            foreach (Lineobj line in canvas.Linelist)
+            {
+                DrawIRObj.TempObj temps = Measure(new DrawIRObj.IRLineObj(), line.X1, line.Y1, line.X2, line.Y2, out max, out min);
+                line.MaxTemp = temps.MaxTemp;
+                line.MaxTempX = max.X;
+                line.MaxTempY = max.Y;
+                line.MinTemp = temps.MinTemp;
+                line.MinTempX = min.X;
+                line.MinTempY = min.Y;
+            }
+            foreach (Rectobj rect in canvas.Rectlist)
+            {
+                DrawIRObj.TempObj temps = Measure(new DrawIRObj.IRRectObj(), rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height, out max, out min);
+                rect.MaxTemp = temps.MaxTemp;
+                rect.MaxTempX = max.X;
+                rect.MaxTempY = max.Y;
+                rect.MinTemp = temps.MinTemp;
+                rect.MinTempX = min.X;
+                rect.MinTempY = min.Y;
+            }
+            canvas.InvalidateVisual();
+        }
+
+        /// <summary>
+        /// Reads an object between two canvas points from the frame; gives back its temperatures,
+        /// and its hottest and coldest pixels in canvas coordinates.
+        /// </summary>
+        private DrawIRObj.TempObj Measure(DrawIRObj.IRBaseObj obj, double x1, double y1, double x2, double y2, out Point max, out Point min)
+        {
+            Point p1 = canvas.ReverseXY(x1, y1);
+            Point p2 = canvas.ReverseXY(x2, y2);
+            obj.X1 = (int)p1.X;
+            obj.Y1 = (int)p1.Y;
+            obj.X2 = (int)p2.X;
+            obj.Y2 = (int)p2.Y;
+            obj.Compute(frame.IRImageLibrary);
+            max = ToCanvas(obj.MaxPoint);
+            min = ToCanvas(obj.MinPoint);
+            return obj.Tempobj;
+        }
+
+        /// <summary>
+        /// The centre of a frame pixel on the canvas.
+        /// </summary>
+        private Point ToCanvas(System.Drawing.Point pixel)
+        {
+            return canvas.ChangeXY(pixel.X + 0.5, pixel.Y + 0.5);
+        }
+
+        /// <summary>
+        /// A press and release has drawn, moved, resized or selected a shape: the camera gets the
+        /// shapes as they are now.
+        /// </summary>
+        private void canvas_Changed(object sender, MouseButtonEventArgs e)
+        {
+            camera.SetUserData(canvas.UserData());
+        }
+
+        /// <summary>
+        /// Runs after objCanvas's own KeyDown handler, so a shape deleted there is gone.
+        /// </summary>
+        private void canvas_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Delete)
+                camera.SetUserData(canvas.UserData());
         }
 
         private void btnPoint_Click(object sender, RoutedEventArgs e)
