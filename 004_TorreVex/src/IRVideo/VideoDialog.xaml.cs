@@ -60,35 +60,21 @@ namespace TorreVex.IRVideo
                 p = canvas.ReverseXY(point.X, point.Y);
                 point.Temp = lib.GetTemp((int)p.X, (int)p.Y);
             }
-            Point max, min;
             foreach (Lineobj line in canvas.Linelist)
-            {
-                DrawIRObj.TempObj temps = Measure(new DrawIRObj.IRLineObj(), line.X1, line.Y1, line.X2, line.Y2, out max, out min);
-                line.MaxTemp = temps.MaxTemp;
-                line.MaxTempX = max.X;
-                line.MaxTempY = max.Y;
-                line.MinTemp = temps.MinTemp;
-                line.MinTempX = min.X;
-                line.MinTempY = min.Y;
-            }
+                Measure(new DrawIRObj.IRLineObj(), line.X1, line.Y1, line.X2, line.Y2, out line.MaxTemp,
+                    out line.MaxTempX, out line.MaxTempY, out line.MinTemp, out line.MinTempX, out line.MinTempY);
             foreach (Rectobj rect in canvas.Rectlist)
-            {
-                DrawIRObj.TempObj temps = Measure(new DrawIRObj.IRRectObj(), rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height, out max, out min);
-                rect.MaxTemp = temps.MaxTemp;
-                rect.MaxTempX = max.X;
-                rect.MaxTempY = max.Y;
-                rect.MinTemp = temps.MinTemp;
-                rect.MinTempX = min.X;
-                rect.MinTempY = min.Y;
-            }
+                Measure(new DrawIRObj.IRRectObj(), rect.X, rect.Y, rect.X + rect.Width, rect.Y + rect.Height, out rect.MaxTemp,
+                    out rect.MaxTempX, out rect.MaxTempY, out rect.MinTemp, out rect.MinTempX, out rect.MinTempY);
             canvas.InvalidateVisual();
         }
 
         /// <summary>
-        /// Reads an object between two canvas points from the frame; gives back its temperatures,
-        /// and its hottest and coldest pixels in canvas coordinates.
+        /// Reads an object between two canvas points from the frame; gives back its highest and
+        /// lowest temperature, each with its pixel in canvas coordinates.
         /// </summary>
-        private DrawIRObj.TempObj Measure(DrawIRObj.IRBaseObj obj, double x1, double y1, double x2, double y2, out Point max, out Point min)
+        private void Measure(DrawIRObj.IRBaseObj obj, double x1, double y1, double x2, double y2, out double maxTemp,
+            out double maxX, out double maxY, out double minTemp, out double minX, out double minY)
         {
             Point p1 = canvas.ReverseXY(x1, y1);
             Point p2 = canvas.ReverseXY(x2, y2);
@@ -97,9 +83,14 @@ namespace TorreVex.IRVideo
             obj.X2 = (int)p2.X;
             obj.Y2 = (int)p2.Y;
             obj.Compute(frame.IRImageLibrary);
-            max = ToCanvas(obj.MaxPoint);
-            min = ToCanvas(obj.MinPoint);
-            return obj.Tempobj;
+            maxTemp = obj.Tempobj.MaxTemp;
+            Point p = ToCanvas(obj.MaxPoint);
+            maxX = p.X;
+            maxY = p.Y;
+            minTemp = obj.Tempobj.MinTemp;
+            p = ToCanvas(obj.MinPoint);
+            minX = p.X;
+            minY = p.Y;
         }
 
         /// <summary>
