@@ -79,7 +79,7 @@ namespace TorreVex.Tests
             IrImageLibrary lib = frame.IRImageLibrary;
 
             Assert.Equal(new object[] { 50f, new Point(100, 50), 5f, new Point(600, 400), 30f },
-                new object[] { lib.RectMaxTemp, frame.MaxPoint, lib.RectMinTemp, frame.MinPoint, lib.GetTemp(15, 10) });
+                new object[] { lib.RectMaxTemp, lib.RectMaxPoint, lib.RectMinTemp, lib.RectMinPoint, lib.GetTemp(15, 10) });
             int[,] palette = lib.ColorArray;
             Bitmap image = (Bitmap)frame.IrImage;
             Assert.Equal(Color.FromArgb(palette[255, 0], palette[255, 1], palette[255, 2]), image.GetPixel(100, 50));

@@ -30,9 +30,12 @@ namespace IRMeterLibrary
         private int[,] m_colorArray = BuildPalette(0);
         private float m_rectMaxTemp;
         private float m_rectMinTemp;
+        private Point m_rectMaxPoint;
+        private Point m_rectMinPoint;
         private float m_levelSpanMaxTemp;
         private float m_levelSpanMinTemp;
-        private Dictionary<string, int> m_adTempList = new Dictionary<string, int>();
+        // Built at the first read after an open (a camera's frames are never asked for it).
+        private Dictionary<string, int> m_adTempList;
         private int m_maxTempCount;
         private List<EqualTempObj> m_equalTemps = new List<EqualTempObj>();
 
@@ -87,20 +90,18 @@ namespace IRMeterLibrary
             m_fileHandle = ++handleCount;
             m_fileName = fileName;
 
-            m_rectMaxTemp = float.MinValue;
-            m_rectMinTemp = float.MaxValue;
-            m_adTempList = new Dictionary<string, int>();
-            m_maxTempCount = 0;
-            foreach (float temp in TempData)
+            float[] temps = TempData;
+            int maxIndex = 0, minIndex = 0;
+            for (int i = 1; i < temps.Length; i++)
             {
-                m_rectMaxTemp = Math.Max(m_rectMaxTemp, temp);
-                m_rectMinTemp = Math.Min(m_rectMinTemp, temp);
-                string key = temp.ToString("F1");
-                int count;
-                m_adTempList.TryGetValue(key, out count);
-                m_adTempList[key] = ++count;
-                m_maxTempCount = Math.Max(m_maxTempCount, count);
+                if (temps[i] > temps[maxIndex]) maxIndex = i;
+                if (temps[i] < temps[minIndex]) minIndex = i;
             }
+            m_rectMaxTemp = temps[maxIndex];
+            m_rectMinTemp = temps[minIndex];
+            m_rectMaxPoint = new Point(maxIndex % Width, maxIndex / Width);
+            m_rectMinPoint = new Point(minIndex % Width, minIndex / Width);
+            m_adTempList = null;
             m_levelSpanMaxTemp = m_rectMaxTemp;
             m_levelSpanMinTemp = m_rectMinTemp;
 
@@ -223,12 +224,46 @@ namespace IRMeterLibrary
         }
 
         /// <summary>
+        /// Pixels of the first hottest and the first coldest temperature of the image.
+        /// </summary>
+        public Point RectMaxPoint
+        {
+            get { return m_rectMaxPoint; }
+        }
+
+        public Point RectMinPoint
+        {
+            get { return m_rectMinPoint; }
+        }
+
+        /// <summary>
+        /// Counts the pixels of each temperature with one decimal, once per open.
+        /// </summary>
+        private Dictionary<string, int> Histogram()
+        {
+            if (m_adTempList == null)
+            {
+                m_adTempList = new Dictionary<string, int>();
+                m_maxTempCount = 0;
+                foreach (float temp in TempData)
+                {
+                    string key = temp.ToString("F1");
+                    int count;
+                    m_adTempList.TryGetValue(key, out count);
+                    m_adTempList[key] = ++count;
+                    m_maxTempCount = Math.Max(m_maxTempCount, count);
+                }
+            }
+            return m_adTempList;
+        }
+
+        /// <summary>
         /// Pixel counts keyed by the temperature with one decimal ("23.5"). Each call returns a new
         /// copy, so a caller may clear what it got.
         /// </summary>
         public Dictionary<string, int> AdTempList
         {
-            get { return new Dictionary<string, int>(m_adTempList); }
+            get { return new Dictionary<string, int>(Histogram()); }
         }
 
         /// <summary>
@@ -236,7 +271,11 @@ namespace IRMeterLibrary
         /// </summary>
         public int ColorStatisticsMaxNumber
         {
-            get { return m_maxTempCount; }
+            get
+            {
+                Histogram();
+                return m_maxTempCount;
+            }
         }
 
         /// <summary>
@@ -244,7 +283,7 @@ namespace IRMeterLibrary
         /// </summary>
         public int MaxTempCount
         {
-            get { return m_maxTempCount; }
+            get { return ColorStatisticsMaxNumber; }
         }
 
         public int EqualTempObjCount

@@ -50,9 +50,9 @@ namespace TorreVex.IRVideo
             image.Source = MainWindow.BitmapToImageSource((System.Drawing.Bitmap)frame.IrImage);
             IrImageLibrary lib = frame.IRImageLibrary;
 
-            Point p = ToCanvas(frame.MaxPoint);
+            Point p = ToCanvas(lib.RectMaxPoint);
             canvas.MaxTemp = new sPoint { X = p.X, Y = p.Y, Temp = lib.RectMaxTemp };
-            p = ToCanvas(frame.MinPoint);
+            p = ToCanvas(lib.RectMinPoint);
             canvas.MinTemp = new sPoint { X = p.X, Y = p.Y, Temp = lib.RectMinTemp };
 
             foreach (Pointobj point in canvas.Pointlist)
