@@ -1,7 +1,13 @@
 using System;
+using System.ComponentModel.Composition;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using IRServer;
+using SharpShell;
+using SharpShell.Attributes;
 using Microsoft.Win32;
 using Xunit;
 
@@ -78,6 +84,38 @@ namespace TorreVex.Tests
             Install();
             Uninstall();
             Assert.All(Keys.Take(3), key => Assert.Null(Registry.ClassesRoot.OpenSubKey(key)));
+        }
+
+        [Fact]
+        public void InstallAssociatesEachFileTypeThePreviewServerDeclares()
+        {
+            // As installed: IRServer.exe in a folder beside the program, with a preview server that serves two types.
+            string app = Path.Combine(Path.GetTempPath(), "IRServer" + Guid.NewGuid().ToString("N")), folder = Path.Combine(app, "IRServer");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(app, "TorreVex.exe"), "");
+            string bin = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+            foreach (string file in new[] { "IRServer.exe", "SharpShell.dll", "libshell32.so" })
+                File.Copy(Path.Combine(bin, file), Path.Combine(folder, file));
+            AssemblyName name = new AssemblyName("WindowsFilePreviewLib");
+            AssemblyBuilder dll = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, folder);
+            TypeBuilder server = dll.DefineDynamicModule(name.Name, name.Name + ".dll").DefineType("TwoTypes", TypeAttributes.Public, null, new[] { typeof(ISharpShellServer) });
+            server.SetCustomAttribute(new CustomAttributeBuilder(typeof(ExportAttribute).GetConstructor(new[] { typeof(Type) }), new object[] { typeof(ISharpShellServer) }));
+            server.SetCustomAttribute(new CustomAttributeBuilder(typeof(COMServerAssociationAttribute).GetConstructor(new[] { typeof(string[]) }), new object[] { new[] { ".irt", ".irx" } }));
+            server.CreateType();
+            dll.Save(name.Name + ".dll");
+
+            ProcessStartInfo start = new ProcessStartInfo("mono", "IRServer.exe -insServer") { WorkingDirectory = folder, UseShellExecute = false };
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(app, "registry"); // its own HKEY_CLASSES_ROOT
+            using (Process run = Process.Start(start))
+                Assert.True(run.WaitForExit(60000));
+
+            string root = Path.Combine(app, "registry", "ClassesRoot");
+            foreach (string type in new[] { "irt", "irx" })
+            {
+                Assert.Contains(">" + type + "File<", File.ReadAllText(Path.Combine(root, "." + type, "values.xml")));
+                Assert.Contains(Path.Combine(app, "TorreVex.exe"), File.ReadAllText(Path.Combine(root, type + "file", "shell", "open", "command", "values.xml")));
+            }
+            Directory.Delete(app, true);
         }
 
         [Fact]

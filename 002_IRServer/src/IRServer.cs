@@ -31,7 +31,8 @@ namespace IRServer
                             // The preview server must be installed first because its type supplies
                             // the file formats used for the association.
                             ISharpShellServer server= insServer(file, true);//先安装插件，并保存服务对象
-                            CreateFileAssociation(server);//创建文件关联
+                            if (!CreateFileAssociation(server))//创建文件关联
+                                MessageBox.Show("Create file association error");
                         }
                         catch (Exception e)
                         {
@@ -52,11 +53,18 @@ namespace IRServer
                     }                   
                 }else if(arg == "-unServer")//卸载组件服务
                 {
-                    // Unlike install, these steps are neither existence-checked nor caught, so a
-                    // missing DLL ends the uninstall with an exception.
+                    // A preview DLL that is missing or fails to load is reported, and the context
+                    // menu is still uninstalled.
                     string file = Application.StartupPath + "\\WindowsFilePreviewLib.dll";
-                    ISharpShellServer server=insServer(file, false);
-                    DeleteFileAssociation(server);//清除文件关联
+                    try
+                    {
+                        ISharpShellServer server=insServer(file, false);
+                        DeleteFileAssociation(server);//清除文件关联
+                    }
+                    catch (Exception e)
+                    {
+                        MessageBox.Show("Uninstall Preview server error:" + e.Message);
+                    }
                     file = Application.StartupPath + "\\WindowsContextMenu.dll";
                     insServer(file, false);//卸载快捷菜单插件
                 }
@@ -88,18 +96,22 @@ namespace IRServer
             var fileTypes = COMServerAssociationAttribute.GetAssociations(server.GetType());
             if (fileTypes != null)
             {
-                var fileTypesString = string.Join(", ", fileTypes);//预览插件支持的文件类型
                 string startPath = Application.StartupPath;
                 DirectoryInfo info = new DirectoryInfo(startPath);
                 // Executables are searched in the parent of the startup folder; the first one not
-                // on the exclusion list becomes the opener, and the method returns after that
-                // single attempt.
+                // on the exclusion list becomes the opener of each file type the preview server
+                // supports, and the method returns after that single attempt.
                 FileInfo[] files = info.Parent.GetFiles("*.exe");//寻找可执行文件
                 foreach (var file in files)
                 {
                     if (file.Name != "winUpDataIR.exe"&&file.Name!= "uninst.exe"&&file.Name!="AutoUpdate.exe")
                     {
-                        return ServerTools.CreateFileAssociation(fileTypesString, file.FullName);//创建文件关联
+                        bool flag = true;
+                        foreach (var fileType in fileTypes)//预览插件支持的文件类型
+                        {
+                            flag &= ServerTools.CreateFileAssociation(fileType, file.FullName);//创建文件关联
+                        }
+                        return flag;
                     }
                 }
             }
@@ -112,8 +124,12 @@ namespace IRServer
             var fileTypes = COMServerAssociationAttribute.GetAssociations(server.GetType());
             if (fileTypes != null)
             {
-                var fileTypesString = string.Join(", ", fileTypes);
-                return ServerTools.DelFileAssociation(fileTypesString);//清除文件关联
+                bool flag = true;
+                foreach (var fileType in fileTypes)
+                {
+                    flag &= ServerTools.DelFileAssociation(fileType);//清除文件关联
+                }
+                return flag;
             }
             return false;
         }
@@ -191,18 +207,20 @@ namespace IRServer
                 // and its description "abc File"; a format without a dot throws here and the
                 // method returns false.
                 string str = fileFormat.Split(new char[] { '.' })[1] + "File";   
-                RegistryKey key = Registry.ClassesRoot.CreateSubKey(str);
-                key.SetValue("", fileFormat.Split(new char[] { '.' })[1] + " File");
-                key = key.CreateSubKey("Shell");
-                key = key.CreateSubKey("Open");
-                key = key.CreateSubKey("Command");
-                // Both the executable path and %1 are quoted so paths with spaces reach the
-                // program as single arguments.
-                key.SetValue("", "\"" + filePath + "\" \"%1\"");
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(str))
+                using (RegistryKey command = key.CreateSubKey("Shell\\Open\\Command"))
+                {
+                    key.SetValue("", fileFormat.Split(new char[] { '.' })[1] + " File");
+                    // Both the executable path and %1 are quoted so paths with spaces reach the
+                    // program as single arguments.
+                    command.SetValue("", "\"" + filePath + "\" \"%1\"");
+                }
                 // The extension key is written last and points at the ProgID, so Explorer resolves
                 // ".abc" to "abcFile" and then to its Shell\Open\Command.
-                key = Registry.ClassesRoot.CreateSubKey(fileFormat);
-                key.SetValue("", str);
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(fileFormat))
+                {
+                    key.SetValue("", str);
+                }
             }
             catch
             {
@@ -216,10 +234,15 @@ namespace IRServer
             try
             {
                 // A leading dot is stripped so the key name matches the "abcFile" ProgID built by
-                // CreateFileAssociation; the extension key itself is not deleted here.
+                // CreateFileAssociation; the extension key itself stays (it holds the shellex
+                // handlers), but no longer points at the ProgID.
                 if (fileFormat.IndexOf(".") == 0)
                 {
                     fileFormat = fileFormat.Substring(1);
+                }
+                using (RegistryKey key = Registry.ClassesRoot.OpenSubKey("." + fileFormat, true))
+                {
+                    key?.DeleteValue("", false);
                 }
                 Registry.ClassesRoot.DeleteSubKeyTree(fileFormat + "File");
                 return true;
