@@ -269,6 +269,18 @@ namespace IRColorView
             base.OnSizeChanged(e);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                textBrush.Dispose();
+                paint.Dispose();
+                rectBrush.Dispose();
+                tip.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// 等温数据添加
         /// </summary>
@@ -375,7 +387,8 @@ namespace IRColorView
             string maxstr = IRMeterLibrary.IR_Tools.TempToString(irlib.RectMaxTemp, tempType);
             string minstr = IRMeterLibrary.IR_Tools.TempToString(irlib.RectMinTemp, tempType);
             // The maximum temperature text sets the height reserved for the bottom labels.
-            buttomtextSize = this.CreateGraphics().MeasureString(maxstr, this.Font);
+            Graphics graphics = this.CreateGraphics();
+            buttomtextSize = graphics.MeasureString(maxstr, this.Font);
 
             //绘图高度计算
             int drawHeight = (int)((Height - buttomtextSize.Height - pandingButtom) * drawWidth);
@@ -389,7 +402,7 @@ namespace IRColorView
             // The label of the top row is measured to set the left margin, so the widest count
             // label fits left of the plot.
             string centStr = ((int)((ditance * (drawCount - 1) + ditance / 2) * drawspen)).ToString();
-            SizeF centSizef = this.CreateGraphics().MeasureString(centStr, this.Font);
+            SizeF centSizef = graphics.MeasureString(centStr, this.Font);
             float textWidth = centSizef.Width;
 
             drawrRect.X = (int)(pandingX * 2 + textWidth);
@@ -402,12 +415,13 @@ namespace IRColorView
                 double point = ditance * (drawCount - 1 - i) + ditance / 2;
                 textObj.Text = ((int)((ditance * i + ditance / 2) * drawspen)).ToString();
 
-                SizeF textsizef = this.CreateGraphics().MeasureString(textObj.Text, this.Font);
+                SizeF textsizef = graphics.MeasureString(textObj.Text, this.Font);
                 textObj.point = new Point(drawrRect.X - (int)textsizef.Width, (int)(point - pandingButtom - buttomtextSize.Height));
                 if (textObj.point.Y > 0)
                     textlist.Add(textObj);
 
             }
+            graphics.Dispose();
 
             ColorTextObj maxTextobj = new ColorTextObj();
             maxTextobj.Text = maxstr;

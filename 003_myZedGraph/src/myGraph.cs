@@ -136,7 +136,7 @@ namespace myZedGraph
             pointsPair2.Add(inputMinTemp+ inputQTemp, tempType2);
             pointsPair3.Add(inputMinTemp+ inputQTemp*2, tempType3);
             pointsPair4.Add(inputMinTemp + inputQTemp*3, tempType4);
-            pointsPair5.Add(inputMaxTemp, tempType5);
+            pointsPair5.Add(inputMinTemp + inputQTemp*4, tempType5);
 
             GraphPane Pane = zedGraphControl.GraphPane;
             Pane.Chart.Fill.IsVisible = false;
@@ -159,8 +159,8 @@ namespace myZedGraph
 
             //온도 범위 text 설정
             TextObj[] txtObj = new TextObj[5];
-            // Five labels are placed at min + step*i in chart-fraction coordinates, so their
-            // positions stay fixed whatever the scale range.
+            // Five labels, min + step*i, each placed at its bar's temperature on the x scale, low
+            // in the chart.
             for (int i = 0; i < 5; i++)
             {
                 txtObj[i] = new TextObj();
@@ -168,7 +168,7 @@ namespace myZedGraph
                 txtObj[i].FontSpec.Size = 24;
                 txtObj[i].FontSpec.Border.IsVisible = false;
                 txtObj[i].FontSpec.Fill = new Fill(Color.FromArgb(0, 225, 225, 225));
-                txtObj[i].Location = new Location(0.62 + i * 0.175, 0.82, CoordType.ChartFraction);
+                txtObj[i].Location = new Location(inputMinTemp + inputQTemp * i, 0.82, CoordType.XScaleYChartFraction);
                 Pane.GraphObjList.Add(txtObj[i]);
             }
 
