@@ -27,13 +27,13 @@ namespace TorreVex.Tests
         public void RectGraphCountsFiveBandsWithTheRemainderInTheLast()
         {
             ZedGraphControl z = new ZedGraphControl();
-            // min 100, max 213: step 22, bands [100,122) [122,144) [144,166) [166,188) and the rest.
+            // min 100, max 213: step 22, bands [100,122) [122,144) [144,166) [166,188) and the rest; bars at 20 + 5 * i.
             List<int> data = new List<int> { 100, 121, 122, 150, 170, 187, 188, 200, 213 };
             myGraph.RectGraph(z, data, 45f, 20f, Grey(), 1);
 
             Assert.Equal(new double[] { 2, 1, 1, 2, 3 }, BandCounts(z));
             Assert.Equal(20.0, z.GraphPane.CurveList[0].Points[0].X, 3);
-            Assert.Equal(45.0, z.GraphPane.CurveList[4].Points[0].X, 3);
+            Assert.Equal(40.0, z.GraphPane.CurveList[4].Points[0].X, 3);
         }
 
         [Fact]
