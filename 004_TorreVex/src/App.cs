@@ -58,8 +58,8 @@ namespace TorreVex
             }
             else if (e.Args.Length == 2)
             {
-                // Only the report launch catches failures, and it shows them in a message box. The
-                // same work in SignalExternalCommandLineArgs has no catch.
+                // Only the report launch catches failures, and it shows them in a message box, as
+                // the same work in SignalExternalCommandLineArgs does.
                 try
                 {
                     xmlConfig config = new xmlConfig();
@@ -91,7 +91,7 @@ namespace TorreVex
                     // a dot makes LastIndexOf return -1 and Substring throw.
                     string filename_ext = Path.GetFileName(pic[0]);
                     string filename_noext = filename_ext.Substring(0, filename_ext.LastIndexOf("."));
-                    string path = pic[0].Replace(filename_ext, "");
+                    string path = pic[0].Substring(0, pic[0].Length - filename_ext.Length);
 
                     // This window is never shown. It is constructed before the report calls and
                     // closed once they return.
@@ -170,7 +170,7 @@ namespace TorreVex
 
             string SkinPath = "";
             // Only 0, 1 and 2 map to a skin file. Any other value leaves SkinPath empty, so no
-            // merged dictionary matches.
+            // merged dictionary matches and the skin stays as it is.
             switch (Type)
             {
                 case 0:
@@ -185,9 +185,12 @@ namespace TorreVex
             }
             var resourceDictionary =
                 dictionaryList.FirstOrDefault(d => d.Source.OriginalString.Equals(SkinPath));
-            //移除
-            Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
-            Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+            if (resourceDictionary != null)
+            {
+                //移除
+                Application.Current.Resources.MergedDictionaries.Remove(resourceDictionary);
+                Application.Current.Resources.MergedDictionaries.Add(resourceDictionary);
+            }
 
             return;
         }
@@ -329,32 +332,39 @@ namespace TorreVex
             }
             else if (args.Count == 3)
             {
-                string Type = args[1];
-                string[] pic = args[2].Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                Dictionary<string, string> txtlist = new Dictionary<string, string>();
-                Dictionary<string, itext_4._2._0.RmaImage> listRmaImage = new Dictionary<string, itext_4._2._0.RmaImage>();
-                for (int i = 0; i < pic.Length; i++)
+                // As in the report launch, a failure is shown and the running copy goes on.
+                try
                 {
-                    itext_4._2._0.RmaImage ri = new itext_4._2._0.RmaImage(pic[i], "");
-                    listRmaImage.Add(pic[i], ri);
-                }
-                string filename_ext = Path.GetFileName(pic[0]);
-                string filename_noext = filename_ext.Substring(0, filename_ext.LastIndexOf("."));
-                string path = pic[0].Replace(filename_ext, "");
+                    string Type = args[1];
+                    string[] pic = args[2].Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                    Dictionary<string, string> txtlist = new Dictionary<string, string>();
+                    Dictionary<string, itext_4._2._0.RmaImage> listRmaImage = new Dictionary<string, itext_4._2._0.RmaImage>();
+                    for (int i = 0; i < pic.Length; i++)
+                    {
+                        itext_4._2._0.RmaImage ri = new itext_4._2._0.RmaImage(pic[i], "");
+                        listRmaImage.Add(pic[i], ri);
+                    }
+                    string filename_ext = Path.GetFileName(pic[0]);
+                    string filename_noext = filename_ext.Substring(0, filename_ext.LastIndexOf("."));
+                    string path = pic[0].Substring(0, pic[0].Length - filename_ext.Length);
 
-                if (Type == "rtf")
-                {
-                    itext_4._2._0.Templates.Savepath = path + filename_noext + ".rtf";
-                    itext_4._2._0.RTFheard rtf = new itext_4._2._0.RTFheard();
-                    rtf.CreateRTF2(listRmaImage, txtlist);
+                    if (Type == "rtf")
+                    {
+                        itext_4._2._0.Templates.Savepath = path + filename_noext + ".rtf";
+                        itext_4._2._0.RTFheard rtf = new itext_4._2._0.RTFheard();
+                        rtf.CreateRTF2(listRmaImage, txtlist);
+                    }
+                    else
+                    {
+                        itext_4._2._0.Templates.Savepath = path + filename_noext + ".pdf";
+                        itext_4._2._0.RTFheard rtf = new itext_4._2._0.RTFheard();
+                        rtf.CreatePDF2(listRmaImage, txtlist);
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
-                    itext_4._2._0.Templates.Savepath = path + filename_noext + ".pdf";
-                    itext_4._2._0.RTFheard rtf = new itext_4._2._0.RTFheard();
-                    rtf.CreatePDF2(listRmaImage, txtlist);
+                    MessageBox.Show(ex.ToString());
                 }
-
             }
 
             // Returns true whatever the argument count, including counts that are ignored.

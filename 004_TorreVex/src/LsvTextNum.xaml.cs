@@ -331,7 +331,7 @@ namespace TorreVex
             textchange.PreviewMouseDown += new MouseButtonEventHandler(textNum_PreviewMouseDown);
             double tmpNum = 0;
 
-            if (Unit != null)
+            if (!string.IsNullOrEmpty(Unit))
             {
                 textNum.Text = textNum.Text.Replace(Unit, "");
             }

@@ -407,18 +407,18 @@ namespace TorreVex
             foreach (string s in names)
             {
                 bool flag = false;
-                // Tab items belong to the UI thread, so each comparison with an already open path
+                // Tab items belong to the UI thread, so the comparison with the already open paths
                 // is marshalled. A path that is already open is skipped.
-                foreach (Wpf.Controls.TabItem item in Tabcontrol.Items)
+                Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
                 {
-                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
+                    foreach (Wpf.Controls.TabItem item in Tabcontrol.Items)
                     {
                         if (item.Value.ToString() == s)
                         {
                             flag = true;
                         }
-                    }));
-                }
+                    }
+                }));
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
                 {
                     if (!flag)
@@ -745,8 +745,10 @@ namespace TorreVex
         {
             int width = srs.PixelWidth;
             int height = srs.PixelHeight;
-            // Row size in bytes: width 10 at 32 bits per pixel gives 10*((32+7)/8) = 40. It is not
-            // rounded up to a multiple of 4.
+            // Any source format is read as Bgra32, whose bytes lie as GDI+'s Format32bppArgb reads them.
+            srs = new System.Windows.Media.Imaging.FormatConvertedBitmap(srs, System.Windows.Media.PixelFormats.Bgra32, null, 0);
+            // Row size in bytes: width 10 at 32 bits per pixel gives 10*((32+7)/8) = 40, a
+            // multiple of 4 as GDI+ needs.
             int stride = width * ((srs.Format.BitsPerPixel + 7) / 8);
             IntPtr ptr = IntPtr.Zero;
             try
@@ -755,7 +757,7 @@ namespace TorreVex
                 srs.CopyPixels(new System.Windows.Int32Rect(0, 0, width, height), ptr, height * stride, stride);
                 // The wrapping bitmap only points at ptr, which is freed in finally. The copy made
                 // from it owns its own pixels and stays valid after this method returns.
-                using (var btm = new System.Drawing.Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format1bppIndexed, ptr))
+                using (var btm = new System.Drawing.Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppArgb, ptr))
                 {
                     // from System.Drawing.Bitmap to System.Drawing.Bitmap 
                     return new System.Drawing.Bitmap(btm);
@@ -910,9 +912,9 @@ namespace TorreVex
                                     using (MemoryStream fileStream = new MemoryStream(ypData))
                                     {
                                         System.Drawing.Image img = System.Drawing.Image.FromStream(fileStream);
-                                        // This image is kept past the using block, although its
-                                        // source stream is disposed there.
-                                        Templates.Logo = img;
+                                        // A copy is kept past the using block: it owns its pixels,
+                                        // while img reads from the stream disposed there.
+                                        Templates.Logo = new Bitmap(img);
                                     }
 
                                 }
@@ -943,8 +945,9 @@ namespace TorreVex
                     }
                 }
             }
-            catch (System.IO.IOException iox)
+            catch (Exception iox)
             {
+                // An unreadable file or malformed metadata is reported, not fatal.
                 System.Windows.MessageBox.Show(iox.Message);
             }
 

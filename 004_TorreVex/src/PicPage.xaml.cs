@@ -111,9 +111,11 @@ namespace TorreVex
             saveFileDialog.Filter = "*.jpg|*.jpg";
             if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                System.Drawing.Bitmap tempB = new System.Drawing.Bitmap(colorView11.Width, colorView11.Height);
-                colorView11.DrawToBitmap(tempB, new System.Drawing.Rectangle(0, 0, colorView11.Width, colorView11.Height));
-                tempB.Save(saveFileDialog.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                using (System.Drawing.Bitmap tempB = new System.Drawing.Bitmap(colorView11.Width, colorView11.Height))
+                {
+                    colorView11.DrawToBitmap(tempB, new System.Drawing.Rectangle(0, 0, colorView11.Width, colorView11.Height));
+                    tempB.Save(saveFileDialog.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
             }
         }
     }

@@ -932,6 +932,8 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                     }
 
                 }
+                // A press on no shape clears the selection, so a drag moves nothing.
+                SelectObj = null;
             }
         }
 
@@ -1072,10 +1074,11 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
 
         /// <summary>
         /// Restores full index pools along with the empty lists, so numbering starts from 0 again.
-        /// SelectObj is left as it is.
+        /// The selection is cleared with them.
         /// </summary>
         public void ClearAllObj()
         {
+            SelectObj = null;
             Pointlist.Clear();
             Linelist.Clear();
             Rectlist.Clear();

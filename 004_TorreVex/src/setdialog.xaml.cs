@@ -26,7 +26,8 @@ namespace TorreVex
         {
             // The window has no system title bar (WindowStyle None), so it is moved by dragging
             // this label. DragMove works only while the left mouse button is pressed.
-            this.DragMove();
+            if (e.ChangedButton == MouseButton.Left)
+                this.DragMove();
         }
 
         private void btnSetClose_Click_1(object sender, RoutedEventArgs e)

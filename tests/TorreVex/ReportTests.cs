@@ -136,6 +136,23 @@ namespace TorreVex.Tests
         }
 
         [Fact]
+        public void WpfCreatePDFAnalysesEachImageOfSeveralFromItsOwnFile()
+        {
+            string a = IrFile.WriteScene(Path.Combine(dir, "a.irt")), b = IrFile.Write();
+            Dictionary<string, RmaImage> dic = new Dictionary<string, RmaImage> { { a, new RmaImage(a, "") }, { b, new RmaImage(b, "") } };
+            Templates.clearComplete();
+            Templates.type = 2;
+            Templates.Savepath = Path.Combine(dir, "ab.pdf");
+
+            Write(() => new RTFheard().WpfCreatePDF(dic, new Dictionary<string, string>(), IrFile.Open(a)));
+
+            // The areas' averages: a's in its section, then b's in the next (IrFile.Write: 21, 22.44, 25, 30).
+            string pdf = PdfText(Templates.Savepath);
+            Assert.InRange(pdf.IndexOf("(30.2\u00b0C)"), 0, pdf.IndexOf("Details 2:"));
+            Assert.Contains("(24.6\u00b0C)", pdf.Substring(pdf.IndexOf("Details 2:")));
+        }
+
+        [Fact]
         public void TemplatesConvertTemperaturesAndLengthsBothWays()
         {
             Templates.TempUnit = "°F";

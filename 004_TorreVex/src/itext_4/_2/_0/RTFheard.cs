@@ -27,7 +27,11 @@ namespace itext_4._2._0
             document.Add(new Paragraph(strAdvanced, Fontt(3)));
             foreach (RmaImage rima in dic.Values)
             {
-                // Sets the unit on the shared picture box before its data is read for this image.
+                // Of several images each is read from its own picture box; a single one from the
+                // picture box handed in, with its objects as they stand on screen.
+                if (dic.Count > 1)
+                    irbox = rima.IrBox;
+                // Sets the unit on the picture box before its data is read for this image.
                 // An unmatched unit string leaves whatever unit the previous image used.
                 switch (Templates.TempUnit)
                 {
@@ -373,9 +377,8 @@ namespace itext_4._2._0
                 // may use it through Fontt.
                 baseFont = LoadBaseFont();
                 // FileMode.Create overwrites an existing file at the save path. The stream is
-                // handed to the writer and only closed by document.Close, so an exception before
-                // that leaves it open.
-                PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(Templates.Savepath, FileMode.Create));
+                // handed to the writer and closed by document.Close, or below after an exception.
+                PdfWriter writer = PdfWriter.GetInstance(document, stream = new FileStream(Templates.Savepath, FileMode.Create));
                 // Header and footer must be assigned before Open so that they apply from the first
                 // page, including the cover.
                 HeaderFooter header = new HeaderFooter(HeadTable(), false);
@@ -401,6 +404,10 @@ namespace itext_4._2._0
             {
                 MessageBox.Show(x.Message);
             }
+            finally
+            {
+                if (stream != null) stream.Close();
+            }
         }
 
         /// <summary>
@@ -412,7 +419,7 @@ namespace itext_4._2._0
             {
                 Document document = new Document(PageSize.A4, 50, 50, 50, 50);
                 baseFont = LoadBaseFont();
-                PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(Templates.Savepath, FileMode.Create));
+                PdfWriter writer = PdfWriter.GetInstance(document, stream = new FileStream(Templates.Savepath, FileMode.Create));
                 HeaderFooter header = new HeaderFooter(HeadTable(), false);
                 header.Border = 0;
                 document.Header = header;
@@ -438,6 +445,10 @@ namespace itext_4._2._0
             catch (Exception x)
             {
                 MessageBox.Show(x.Message);
+            }
+            finally
+            {
+                if (stream != null) stream.Close();
             }
         }
         #endregion

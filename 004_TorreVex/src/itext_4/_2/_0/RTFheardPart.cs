@@ -335,6 +335,12 @@ namespace itext_4._2._0
 
         #region 创建报告
         /// <summary>
+        /// The report file being written: document.Close closes it, a report that fails closes it
+        /// in its finally.
+        /// </summary>
+        private FileStream stream;
+
+        /// <summary>
         /// Opens the report file at Templates.Savepath as PDF or RTF (an RTF with the subject given),
         /// with header and footer, and writes the cover page.
         /// </summary>
@@ -342,7 +348,7 @@ namespace itext_4._2._0
         {
             Document document = new Document(PageSize.A4, 50, 50, 50, 50);
             baseFont = LoadBaseFont();
-            FileStream stream = new FileStream(Templates.Savepath, FileMode.Create);
+            stream = new FileStream(Templates.Savepath, FileMode.Create);
             if (rtf)
             {
                 RtfWriter2.GetInstance(document, stream);
@@ -422,6 +428,10 @@ namespace itext_4._2._0
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
             }
+            finally
+            {
+                if (stream != null) stream.Close();
+            }
         }
 
         /// <summary>
@@ -438,6 +448,10 @@ namespace itext_4._2._0
             catch (Exception x)
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
+            }
+            finally
+            {
+                if (stream != null) stream.Close();
             }
         }
 
@@ -459,6 +473,10 @@ namespace itext_4._2._0
             catch (Exception x)
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
+            }
+            finally
+            {
+                if (stream != null) stream.Close();
             }
         }
 
@@ -488,6 +506,10 @@ namespace itext_4._2._0
             catch (Exception x)
             {
                 System.Windows.Forms.MessageBox.Show(x.Message);
+            }
+            finally
+            {
+                if (stream != null) stream.Close();
             }
         }
         #endregion
