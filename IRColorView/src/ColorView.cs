@@ -24,7 +24,7 @@ namespace IRColorView
         /// <summary>
         /// 绘图区域比列
         /// </summary>
-        private float drawWidth = 0.8f;
+        private float drawHeightRatio = 0.8f;
 
         /// <summary>
         /// 绘图个数
@@ -99,7 +99,7 @@ namespace IRColorView
         /// <param name="eobj"></param>
         public delegate void IrEqualTempViewUpdataEventHandler(uint  fileHandle, string fileName,IRMeterLibrary.EqualTempObj eobj);
 
-        private IrEqualTempViewUpdataEventHandler h;
+        private IrEqualTempViewUpdataEventHandler equalTempUpdataHandler;
 
         /// <summary>
         /// 等温拖动更新事件
@@ -112,9 +112,9 @@ namespace IRColorView
                 // read and the swap.
                 while (true)
                 {
-                    IrEqualTempViewUpdataEventHandler originalHandler = this.h;
-                    IrEqualTempViewUpdataEventHandler handler2 = (IrEqualTempViewUpdataEventHandler)Delegate.Combine(originalHandler, value);
-                    if (((IrEqualTempViewUpdataEventHandler)Interlocked.CompareExchange<IrEqualTempViewUpdataEventHandler>(ref this.h, handler2, originalHandler)) == originalHandler)
+                    IrEqualTempViewUpdataEventHandler originalHandler = equalTempUpdataHandler;
+                    IrEqualTempViewUpdataEventHandler updatedHandler = (IrEqualTempViewUpdataEventHandler)Delegate.Combine(originalHandler, value);
+                    if (Interlocked.CompareExchange(ref equalTempUpdataHandler, updatedHandler, originalHandler) == originalHandler)
                     {
                         return;
                     }
@@ -125,9 +125,9 @@ namespace IRColorView
                 // Same compare-and-swap retry as add, so concurrent unsubscribes are not lost.
                 while (true)
                 {
-                    IrEqualTempViewUpdataEventHandler originalHandler = this.h;
-                    IrEqualTempViewUpdataEventHandler handler2 = (IrEqualTempViewUpdataEventHandler)Delegate.Remove(originalHandler, value);
-                    if (((IrEqualTempViewUpdataEventHandler)Interlocked.CompareExchange<IrEqualTempViewUpdataEventHandler>(ref this.h, handler2, originalHandler)) == originalHandler)
+                    IrEqualTempViewUpdataEventHandler originalHandler = equalTempUpdataHandler;
+                    IrEqualTempViewUpdataEventHandler updatedHandler = (IrEqualTempViewUpdataEventHandler)Delegate.Remove(originalHandler, value);
+                    if (Interlocked.CompareExchange(ref equalTempUpdataHandler, updatedHandler, originalHandler) == originalHandler)
                     {
                         return;
                     }
@@ -257,7 +257,7 @@ namespace IRColorView
             int drawwidth = this.Width;
             // Provisional layout for a resize; updatacolor recomputes the plot position with the
             // axis label widths.
-            int drawHeight = (int)((this.Height - buttomtextSize.Height - pandingButtom) * drawWidth);
+            int drawHeight = (int)((this.Height - buttomtextSize.Height - pandingButtom) * drawHeightRatio);
             drawrRect.X = 0;
             drawrRect.Y = this.Height - drawHeight;
             drawrRect.Width = drawwidth;
@@ -391,7 +391,7 @@ namespace IRColorView
             buttomtextSize = graphics.MeasureString(maxstr, this.Font);
 
             //绘图高度计算
-            int drawHeight = (int)((Height - buttomtextSize.Height - pandingButtom) * drawWidth);
+            int drawHeight = (int)((Height - buttomtextSize.Height - pandingButtom) * drawHeightRatio);
             drawrRect.Height = drawHeight;
             drawrRect.Y = (int)(Height - drawHeight - buttomtextSize.Height - pandingButtom);
             //绘图比列计算
@@ -436,18 +436,16 @@ namespace IRColorView
 
             double width = drawrRect.Width;   //绘图区域宽度
             double tempWidth = irlib.RectMaxTemp - irlib.RectMinTemp;//画中区域温度宽度
-            // Degrees per screen pixel: a 40 degree span over 400 px gives 0.1.
-            double sw = tempWidth / width;                         //屏幕中每个像素对应的温度
 
             tempSp = width / tempWidth; //1度对应屏幕像素
 
 
 
 
-            int drawWidthNumber = 2;
+            int drawRectGap = 2;
             int drawRectWidth = 5;
             // Each bar is 5 px wide with a 2 px gap, so one bar every 7 px; 700 px holds 100 bars.
-            int drawWidthSpen = drawRectWidth + drawWidthNumber;
+            int drawWidthSpen = drawRectWidth + drawRectGap;
 
 
             double drawWidthCount = width / (drawWidthSpen);
@@ -548,9 +546,9 @@ namespace IRColorView
             // The change is reported and applied once on release, not on every move.
             if (selectEqobj != null)
             {
-                if (h != null)
+                if (equalTempUpdataHandler != null)
                 {
-                    h(irlib.FileHandle, irlib.FileName, selectEqobj);
+                    equalTempUpdataHandler(irlib.FileHandle, irlib.FileName, selectEqobj);
                 }
 
                 irlib.UpataEqualTemp();
@@ -642,7 +640,6 @@ namespace IRColorView
                 }
                 else if (e.Button == MouseButtons.None)
                 {
-                    float tt = PointToTemp(e.X);
                     //当前位置啊
                     selectEqobj = null;
                     // Hover hit test: the first enabled band whose edge or body is under the
