@@ -72,15 +72,14 @@ namespace IRServer
             }
         }
         //安装或卸载插件服务
-        private static ISharpShellServer insServer(string path,bool inster)
+        private static ISharpShellServer insServer(string path,bool install)
         {
             // MEF loads the DLL and GetExport requires exactly one ISharpShellServer export; zero
             // or several exports throw.
             var catalog = new AssemblyCatalog(Path.GetFullPath(path));
             var container = new CompositionContainer(catalog);
-            var container2 = container.GetExport<ISharpShellServer>();
-            var server = container2.Value;
-            if (inster)
+            var server = container.GetExport<ISharpShellServer>().Value;
+            if (install)
             {
                 ServerTools.initServer(server);//安装
             }
@@ -106,12 +105,12 @@ namespace IRServer
                 {
                     if (file.Name != "winUpDataIR.exe"&&file.Name!= "uninst.exe"&&file.Name!="AutoUpdate.exe")
                     {
-                        bool flag = true;
+                        bool associated = true;
                         foreach (var fileType in fileTypes)//预览插件支持的文件类型
                         {
-                            flag &= ServerTools.CreateFileAssociation(fileType, file.FullName);//创建文件关联
+                            associated &= ServerTools.CreateFileAssociation(fileType, file.FullName);//创建文件关联
                         }
-                        return flag;
+                        return associated;
                     }
                 }
             }
@@ -124,12 +123,12 @@ namespace IRServer
             var fileTypes = COMServerAssociationAttribute.GetAssociations(server.GetType());
             if (fileTypes != null)
             {
-                bool flag = true;
+                bool deleted = true;
                 foreach (var fileType in fileTypes)
                 {
-                    flag &= ServerTools.DelFileAssociation(fileType);//清除文件关联
+                    deleted &= ServerTools.DelFileAssociation(fileType);//清除文件关联
                 }
-                return flag;
+                return deleted;
             }
             return false;
         }
@@ -200,14 +199,14 @@ namespace IRServer
         //创建文件的描述，设置与当前程序进行关联
         public static bool CreateFileAssociation(string fileFormat,string filePath)
         {
-            bool flag = true;
+            bool associated = true;
             try
             {
                 // For a format ".abc", Split('.')[1] is "abc", so the ProgID key becomes "abcFile"
                 // and its description "abc File"; a format without a dot throws here and the
                 // method returns false.
-                string str = fileFormat.Split(new char[] { '.' })[1] + "File";   
-                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(str))
+                string progId = fileFormat.Split(new char[] { '.' })[1] + "File";   
+                using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(progId))
                 using (RegistryKey command = key.CreateSubKey("Shell\\Open\\Command"))
                 {
                     key.SetValue("", fileFormat.Split(new char[] { '.' })[1] + " File");
@@ -219,14 +218,14 @@ namespace IRServer
                 // ".abc" to "abcFile" and then to its Shell\Open\Command.
                 using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(fileFormat))
                 {
-                    key.SetValue("", str);
+                    key.SetValue("", progId);
                 }
             }
             catch
             {
-                flag = false;
+                associated = false;
             }
-            return flag;
+            return associated;
         }
         //移除文件类型关联
         public static bool DelFileAssociation(string fileFormat)
