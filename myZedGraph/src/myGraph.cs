@@ -47,8 +47,7 @@ namespace myZedGraph
             myCurve.Symbol = new Symbol(SymbolType.Diamond, Color.Yellow);
             Pane.Fill = new Fill(Color.White, Color.Gray, 45.0F);
 
-            TextObj txtObj;
-            txtObj = new TextObj();
+            TextObj txtObj = new TextObj();
             txtObj.Text = "Line " + index.ToString();
             txtObj.FontSpec.Size = 24;
             txtObj.FontSpec.IsBold = true;
@@ -75,24 +74,17 @@ namespace myZedGraph
             PointPairList pointsPair4 = new PointPairList();
             PointPairList pointsPair5 = new PointPairList();
 
-            int[,] colorConvert;
-            colorConvert = colorArray;
             List<Color> imageColor = new List<Color>();
             // Each row of colorArray is read as R, G, B. The fills below index up to row 255, so
             // at least 256 rows are needed.
-            for(int a = 0; a < colorConvert.GetLength(0); a++)
+            for(int a = 0; a < colorArray.GetLength(0); a++)
             {
-                imageColor.Add(Color.FromArgb(colorConvert[a,0], colorConvert[a,1], colorConvert[a,2]));
+                imageColor.Add(Color.FromArgb(colorArray[a,0], colorArray[a,1], colorArray[a,2]));
             }
 
-            float inputMaxTemp;
-            inputMaxTemp = maxTemp;
-            float inputMinTemp;
-            inputMinTemp = minTemp;
-            float inputQTemp;
             // The temperature step is a float. For example, 20.0 to 45.0 gives 5.0 per band, and
-            // the bars sit at 20, 25, 30, 35 and 45.
-            inputQTemp = (inputMaxTemp - inputMinTemp) / 5;
+            // the bars sit at 20, 25, 30, 35 and 40.
+            float inputQTemp = (maxTemp - minTemp) / 5;
 
             // DataList must hold at least one value, because Max and Min throw on an empty list.
             // The pixel bands are split from the spread of the raw values, not from the
@@ -105,38 +97,38 @@ namespace myZedGraph
             // four ranges are empty and every pixel counts in band five.
             int pixelQ = (maxPixel - minPixel) / 5;
 
-            int tempType1 = 0, tempType2 = 0, tempType3 = 0, tempType4 = 0, tempType5 = 0;
+            int bandCount1 = 0, bandCount2 = 0, bandCount3 = 0, bandCount4 = 0, bandCount5 = 0;
 
             // Each int is cast to ushort here, so the values are expected to fit in 0 to 65535.
             foreach (ushort pixel in DataList)
             {
                 if((minPixel <= pixel) && (pixel < minPixel + pixelQ))
                 {
-                    tempType1++;
+                    bandCount1++;
                 }
                 else if ((minPixel+pixelQ <= pixel) && (pixel < minPixel + pixelQ*2))
                 {
-                    tempType2++;
+                    bandCount2++;
                 }
                 else if ((minPixel + pixelQ*2 <= pixel) && (pixel < minPixel + pixelQ*3))
                 {
-                    tempType3++;
+                    bandCount3++;
                 }
                 else if ((minPixel + pixelQ * 3 <= pixel) && (pixel < minPixel + pixelQ*4))
                 {
-                    tempType4++;
+                    bandCount4++;
                 }
                 else
                 {
-                    tempType5++;
+                    bandCount5++;
                 }
             }
 
-            pointsPair.Add(inputMinTemp, tempType1);
-            pointsPair2.Add(inputMinTemp+ inputQTemp, tempType2);
-            pointsPair3.Add(inputMinTemp+ inputQTemp*2, tempType3);
-            pointsPair4.Add(inputMinTemp + inputQTemp*3, tempType4);
-            pointsPair5.Add(inputMinTemp + inputQTemp*4, tempType5);
+            pointsPair.Add(minTemp, bandCount1);
+            pointsPair2.Add(minTemp+ inputQTemp, bandCount2);
+            pointsPair3.Add(minTemp+ inputQTemp*2, bandCount3);
+            pointsPair4.Add(minTemp + inputQTemp*3, bandCount4);
+            pointsPair5.Add(minTemp + inputQTemp*4, bandCount5);
 
             GraphPane Pane = zedGraphControl.GraphPane;
             Pane.Chart.Fill.IsVisible = false;
@@ -164,11 +156,11 @@ namespace myZedGraph
             for (int i = 0; i < 5; i++)
             {
                 txtObj[i] = new TextObj();
-                txtObj[i].Text = (inputMinTemp+inputQTemp*i).ToString("0.0");
+                txtObj[i].Text = (minTemp+inputQTemp*i).ToString("0.0");
                 txtObj[i].FontSpec.Size = 24;
                 txtObj[i].FontSpec.Border.IsVisible = false;
                 txtObj[i].FontSpec.Fill = new Fill(Color.FromArgb(0, 225, 225, 225));
-                txtObj[i].Location = new Location(inputMinTemp + inputQTemp * i, 0.82, CoordType.XScaleYChartFraction);
+                txtObj[i].Location = new Location(minTemp + inputQTemp * i, 0.82, CoordType.XScaleYChartFraction);
                 Pane.GraphObjList.Add(txtObj[i]);
             }
 
@@ -187,8 +179,7 @@ namespace myZedGraph
 
             Pane.Fill = new Fill(Color.White, Color.Gray, 45.0F);
 
-            TextObj txtObj2;
-            txtObj2 = new TextObj();
+            TextObj txtObj2 = new TextObj();
             txtObj2.Text = "Rect " + index.ToString();
             txtObj2.FontSpec.Size = 24;
             txtObj2.FontSpec.IsBold = true;
