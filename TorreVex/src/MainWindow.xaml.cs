@@ -32,7 +32,7 @@ namespace TorreVex
         [DllImport("gdi32.dll")]
         public static extern bool DeleteObject(IntPtr hObject);
         List<Wpf.Controls.TabItem> listTab;
-        bool flag = true;
+        bool isNormalSize = true;
         public MainWindow()
         {
 
@@ -55,8 +55,8 @@ namespace TorreVex
         /// </summary>
         public void MainWindow_addPic(string pic)
         {
-            IRPictureBoxLibrary test4 = new IRPictureBoxLibrary();
-            if (test4.OpenImage(pic))
+            IRPictureBoxLibrary irPic = new IRPictureBoxLibrary();
+            if (irPic.OpenImage(pic))
             {
                 Wpf.Controls.TabItem tab = new Wpf.Controls.TabItem();
                 tab.Value = pic;
@@ -195,10 +195,10 @@ namespace TorreVex
 
         private void btnMax_Click_1(object sender, System.Windows.RoutedEventArgs e)
         {
-            // The window has WindowStyle None, so maximising is done by hand. flag is true while
-            // in normal size. The normal bounds are saved in rcnormal so the second click can
+            // The window has WindowStyle None, so maximising is done by hand. isNormalSize is true
+            // while in normal size. The normal bounds are saved in rcnormal so the second click can
             // restore them.
-            if (flag)
+            if (isNormalSize)
             {
                 rcnormal = new System.Windows.Rect(Left, Top, Width, Height);
                 Top = 0;
@@ -209,7 +209,7 @@ namespace TorreVex
                 Width = System.Windows.SystemParameters.WorkArea.Width;
                 Height = System.Windows.SystemParameters.WorkArea.Height;
                   btnMax.SetResourceReference(Button.StyleProperty, "maxButton");
-                flag = false;
+                isNormalSize = false;
 
             }
             else
@@ -219,7 +219,7 @@ namespace TorreVex
                 Width = rcnormal.Width;
                 Height = rcnormal.Height;
                 btnMax.SetResourceReference(Button.StyleProperty, "normalButton");
-                flag = true;
+                isNormalSize = true;
 
 
             }
@@ -406,7 +406,7 @@ namespace TorreVex
             string[] names = (string[])c;
             foreach (string s in names)
             {
-                bool flag = false;
+                bool isOpen = false;
                 // Tab items belong to the UI thread, so the comparison with the already open paths
                 // is marshalled. A path that is already open is skipped.
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
@@ -415,13 +415,13 @@ namespace TorreVex
                     {
                         if (item.Value.ToString() == s)
                         {
-                            flag = true;
+                            isOpen = true;
                         }
                     }
                 }));
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
                 {
-                    if (!flag)
+                    if (!isOpen)
                     {
                         // TabPage does the real loading. IsOpen false means the file could not be
                         // read, and no tab is added.
@@ -455,7 +455,7 @@ namespace TorreVex
             }
 
             // The progress window is closed after the loop, whatever happened to each file.
-            this.Dispatcher.Invoke((Action)delegate()
+            this.Dispatcher.Invoke(delegate()
             {
                 if (pro != null)
                 {
@@ -522,31 +522,31 @@ namespace TorreVex
                 page.IrPic.DoubleLock = Convert.ToBoolean(xConfig.ReadConfig("Lock"));
                 page.IrPic.ShowTemp = Convert.ToBoolean(xConfig.ReadConfig("ShowTemp"));
                 page.IrPic.ShowDefaulMaxMin= Convert.ToBoolean(xConfig.ReadConfig("ShowMaxMinTemp"));
-                 bool temp_flag=false;
-                var tep_type = IRImageView.TempType.TEMP_TYPE_C;
+                 bool unitChanged=false;
+                var tempType = IRImageView.TempType.TEMP_TYPE_C;
                 // Maps the configured unit to the viewer's enum. °F corresponds to TEMP_TYPE_F.
                 switch (itext_4._2._0.Templates.TempUnit)
                 {
-                    case "°C": tep_type = IRImageView.TempType.TEMP_TYPE_C;
+                    case "°C": tempType = IRImageView.TempType.TEMP_TYPE_C;
                         break;
-                    case "°F": tep_type = IRImageView.TempType.TEMP_TYPE_F;
+                    case "°F": tempType = IRImageView.TempType.TEMP_TYPE_F;
                         break;
-                    case "K": tep_type = IRImageView.TempType.TEMP_TYPE_K;
+                    case "K": tempType = IRImageView.TempType.TEMP_TYPE_K;
                         break;
                     default:
-                        tep_type = IRImageView.TempType.TEMP_TYPE_C;
+                        tempType = IRImageView.TempType.TEMP_TYPE_C;
                         break;
                 }
                 // Values are converted only when the unit actually changed. GetTemp converts from
                 // the control's old Unit, so running this twice would convert twice.
-                if (!(page.IrPic.IrTempType == tep_type))
+                if (!(page.IrPic.IrTempType == tempType))
                 {
-                    page.IrPic.IrTempType = tep_type;
-                    temp_flag = true;
+                    page.IrPic.IrTempType = tempType;
+                    unitChanged = true;
                 }
                
 
-                if (temp_flag)
+                if (unitChanged)
                 {
                     page.UpdataListViewDataAll();
                     page.PicPage.lblMax.Content = Templates.GetTemp(page.IrPic.IRImageLibrary.LevelSpanMaxTemp).ToString("0.0") + Templates.TempUnit;
@@ -562,38 +562,38 @@ namespace TorreVex
 
                     // Each Num is captured before MinNum and MaxNum are rewritten, so its
                     // conversion starts from the value held before the range moves.
-                    float temp1 = page.minTemp.Num;
-                    float temp2 = page.maxTemp.Num;
-                    float temp3 = page.minAnalysis1.Num;
-                    float temp4 = page.maxAnalysis1.Num;
-                    float temp5 = page.minAnalysis2.Num;
-                    float temp6 = page.maxAnalysis2.Num;
+                    float minTempNum = page.minTemp.Num;
+                    float maxTempNum = page.maxTemp.Num;
+                    float minAnalysis1Num = page.minAnalysis1.Num;
+                    float maxAnalysis1Num = page.maxAnalysis1.Num;
+                    float minAnalysis2Num = page.minAnalysis2.Num;
+                    float maxAnalysis2Num = page.maxAnalysis2.Num;
 
                     page.minTemp.MinNum = Templates.GetTemp(page.minTemp.MinNum, page.minTemp.Unit);
                     page.minTemp.MaxNum = Templates.GetTemp(page.minTemp.MaxNum, page.minTemp.Unit);
                     // Unit is assigned only after Num, MinNum and MaxNum are converted, because
                     // each conversion reads the old Unit.
-                    page.minTemp.Num = Templates.GetTemp(temp1, page.minTemp.Unit);
+                    page.minTemp.Num = Templates.GetTemp(minTempNum, page.minTemp.Unit);
                     page.minTemp.Unit = Templates.TempUnit;
                     page.maxTemp.MinNum = Templates.GetTemp(page.maxTemp.MinNum, page.maxTemp.Unit);
                     page.maxTemp.MaxNum = Templates.GetTemp(page.maxTemp.MaxNum, page.maxTemp.Unit);
-                    page.maxTemp.Num = Templates.GetTemp(temp2, page.maxTemp.Unit);
+                    page.maxTemp.Num = Templates.GetTemp(maxTempNum, page.maxTemp.Unit);
                     page.maxTemp.Unit = Templates.TempUnit;
                     page.minAnalysis1.MinNum = Templates.GetTemp(page.minAnalysis1.MinNum, page.minAnalysis1.Unit);
                     page.minAnalysis1.MaxNum = Templates.GetTemp(page.minAnalysis1.MaxNum, page.minAnalysis1.Unit);
-                    page.minAnalysis1.Num = Templates.GetTemp(temp3, page.minAnalysis1.Unit);
+                    page.minAnalysis1.Num = Templates.GetTemp(minAnalysis1Num, page.minAnalysis1.Unit);
                     page.minAnalysis1.Unit = Templates.TempUnit;
                     page.maxAnalysis1.MinNum = Templates.GetTemp(page.maxAnalysis1.MinNum, page.maxAnalysis1.Unit);
                     page.maxAnalysis1.MaxNum = Templates.GetTemp(page.maxAnalysis1.MaxNum, page.maxAnalysis1.Unit);
-                    page.maxAnalysis1.Num = Templates.GetTemp(temp4, page.maxAnalysis1.Unit);
+                    page.maxAnalysis1.Num = Templates.GetTemp(maxAnalysis1Num, page.maxAnalysis1.Unit);
                     page.maxAnalysis1.Unit = Templates.TempUnit;
                     page.minAnalysis2.MinNum = Templates.GetTemp(page.minAnalysis2.MinNum, page.minAnalysis2.Unit);
                     page.minAnalysis2.MaxNum = Templates.GetTemp(page.minAnalysis2.MaxNum, page.minAnalysis2.Unit);
-                    page.minAnalysis2.Num = Templates.GetTemp(temp5, page.minAnalysis2.Unit);
+                    page.minAnalysis2.Num = Templates.GetTemp(minAnalysis2Num, page.minAnalysis2.Unit);
                     page.minAnalysis2.Unit = Templates.TempUnit;
                     page.maxAnalysis2.MinNum = Templates.GetTemp(page.maxAnalysis2.MinNum, page.maxAnalysis2.Unit);
                     page.maxAnalysis2.MaxNum = Templates.GetTemp(page.maxAnalysis2.MaxNum, page.maxAnalysis2.Unit);
-                    page.maxAnalysis2.Num = Templates.GetTemp(temp6, page.maxAnalysis2.Unit);
+                    page.maxAnalysis2.Num = Templates.GetTemp(maxAnalysis2Num, page.maxAnalysis2.Unit);
                     page.maxAnalysis2.Unit = Templates.TempUnit;
 
                 }
@@ -628,8 +628,8 @@ namespace TorreVex
             Dictionary<string, string> list_num = new Dictionary<string, string>();
             Dictionary<string, RmaImage> list_Img = new Dictionary<string, RmaImage>();
             // The report holds a single image, keyed by the tab's full path.
-            RmaImage _imgpath = new RmaImage(page.Value, "");
-                list_Img.Add(page.Value, _imgpath);
+            RmaImage rmaImage = new RmaImage(page.Value, "");
+                list_Img.Add(page.Value, rmaImage);
             list_num.Add("Description", page.ReportPage.txtMeasure.Text);
             list_num.Add("Comment", page.ReportPage.txtComment.Text);
             System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog();
@@ -877,12 +877,10 @@ namespace TorreVex
                                     string logo = projectsHash["Logo"].ToString();
                                     if (logo != "")
                                     {
-                                        byte[] ypData = (Convert.FromBase64String(logo));
-                                        using (MemoryStream fileStream = new MemoryStream(ypData))
+                                        byte[] logoBytes = (Convert.FromBase64String(logo));
+                                        using (MemoryStream fileStream = new MemoryStream(logoBytes))
                                         {
-                                            System.Drawing.Image img;
-
-                                            img = System.Drawing.Image.FromStream(fileStream);
+                                            System.Drawing.Image img = System.Drawing.Image.FromStream(fileStream);
 
                                             // Converted while the stream is still open, since the
                                             // GDI+ image reads from it.
@@ -908,8 +906,8 @@ namespace TorreVex
                                 string logo = projectsHash["Logo"].ToString();
                                 if (logo != "")
                                 {
-                                    byte[] ypData = (Convert.FromBase64String(logo));
-                                    using (MemoryStream fileStream = new MemoryStream(ypData))
+                                    byte[] logoBytes = (Convert.FromBase64String(logo));
+                                    using (MemoryStream fileStream = new MemoryStream(logoBytes))
                                     {
                                         System.Drawing.Image img = System.Drawing.Image.FromStream(fileStream);
                                         // A copy is kept past the using block: it owns its pixels,
@@ -968,8 +966,8 @@ namespace TorreVex
             // skipped silently.
             foreach (string file in openPath)
             {
-                IRPictureBoxLibrary test4 = new IRPictureBoxLibrary();
-                if (test4.OpenImage(file))
+                IRPictureBoxLibrary irPic = new IRPictureBoxLibrary();
+                if (irPic.OpenImage(file))
                 {
                     Wpf.Controls.TabItem tab = new Wpf.Controls.TabItem();
                     tab.Value = file;
@@ -1137,9 +1135,9 @@ namespace TorreVex
         {
             MemoryStream ms = new MemoryStream();
 
-            BmpBitmapEncoder imored = new BmpBitmapEncoder();
-            imored.Frames.Add(BitmapFrame.Create(imageSource as BitmapSource));
-            imored.Save(ms);
+            BmpBitmapEncoder encoder = new BmpBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(imageSource as BitmapSource));
+            encoder.Save(ms);
             ms.Flush();
 
             return System.Drawing.Image.FromStream(ms);

@@ -35,10 +35,10 @@ namespace TorreVex
             set
             {
                 SetValue(ColorTypeProperty, value);
-                test();
+                ApplyColorType();
             }
         }
-        public void test()
+        public void ApplyColorType()
         {
             // Does nothing while the host has no IR picture box child.
             irPic = (IRPictureBoxLibrary)(wifIR.Child);

@@ -203,7 +203,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
             // The valid frame is the area the 640x480 image covers after letterboxing. For
             // example, on an 800x480 canvas it runs from (80,0) to (720,480).
             ValidRectPoint1 = ChangeXY(0, 0);
-            ValidRectPoint2 = ChangeXY(640, 480);
+            ValidRectPoint2 = ChangeXY(orginWidth, orginHeight);
         }
 
         private void objCanvas_Loaded(object sender, RoutedEventArgs e)
@@ -231,8 +231,8 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
         /// </summary>
         private static void objBrushPropertyCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var oess = d as objCanvas;
-            oess.InvalidateVisual();
+            var canvas = d as objCanvas;
+            canvas.InvalidateVisual();
         }
 
         public Brush SelectBrush
@@ -472,9 +472,8 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
             Pointobj pointobj;
             Lineobj line;
 
-            // IsInvalidArea is true when the point lies inside the image frame, so moves outside
-            // the image are ignored while drawing.
-            if (IsDrawing && IsInvalidArea(point))
+            // Moves outside the image frame are ignored while drawing.
+            if (IsDrawing && IsInImageFrame(point))
             {
                 switch (drawType)
                 {
@@ -504,7 +503,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             OffsetY = point.Y - MouseDownY;
                             // The point is only moved while its new position stays inside the
                             // image frame. Otherwise it stays where it was last accepted.
-                            if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)))
+                            if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)))
                             {
                                 pointobj.X = OrginLocationX1 + OffsetX;
                                 pointobj.Y = OrginLocationY1 + OffsetY;
@@ -519,7 +518,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
 
                             if (line.areaType == AreaType.Point1)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)))
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)))
                                 {
                                     // The +1 keeps the ratio finite when OffsetY is 0. At OffsetY
                                     // of -1 the double division gives infinity, which counts as
@@ -557,7 +556,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // two ends swapped.
                             if (line.areaType == AreaType.Point2)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
+                                if (IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
                                 {
                                     if (Math.Abs(OffsetX / (OffsetY + 1)) > 3)
                                     {
@@ -587,8 +586,8 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             {
                                 // A whole line moves only if both ends stay inside the image
                                 // frame, so it cannot be pushed partly off the image.
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
-                                    IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
+                                    IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
                                 {
                                     line.X1 = OrginLocationX1 + OffsetX;
                                     line.Y1 = OrginLocationY1 + OffsetY;
@@ -606,7 +605,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // dragged past the opposite side.
                             if (rect.areaType == AreaType.Point1)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
                                    ((OrginLocationX2 - OrginLocationX1 - OffsetX) > 0) &&
                                    (OrginLocationY2 - OrginLocationY1 - OffsetY) > 0)
                                 {
@@ -620,7 +619,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // edge, so X stays fixed.
                             if (rect.areaType == AreaType.Point2)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY1 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY1 + OffsetY)) &&
                                     ((OrginLocationX2 - OrginLocationX1 + OffsetX) > 0) &&
                                     (OrginLocationY2 - OrginLocationY1 - OffsetY) > 0)
                                 {
@@ -633,7 +632,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // bottom edge, so Y stays fixed.
                             if (rect.areaType == AreaType.Point3)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY2 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY2 + OffsetY)) &&
                                     ((OrginLocationX2 - OrginLocationX1 - OffsetX) > 0) &&
                                     (OrginLocationY2 - OrginLocationY1 + OffsetY) > 0)
                                 {
@@ -645,7 +644,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // Point4 is the bottom-right corner. Only Width and Height change.
                             if (rect.areaType == AreaType.Point4)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)) &&
                                     ((OrginLocationX2 - OrginLocationX1 + OffsetX) > 0) &&
                                     (OrginLocationY2 - OrginLocationY1 + OffsetY) > 0)
                                 {
@@ -657,7 +656,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // the original position so it cannot leave the frame.
                             if (rect.areaType == AreaType.PointRecTop)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1, OrginLocationY1 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX1, OrginLocationY1 + OffsetY)) &&
                                     ((OrginLocationY2 - OrginLocationY1 - OffsetY) > 0))
                                 {
                                     rect.Y = OrginLocationY1 + OffsetY;
@@ -666,7 +665,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             }
                             if (rect.areaType == AreaType.PointRecLeft)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1)) &&
                                     ((OrginLocationX2 - OrginLocationX1 - OffsetX) > 0))
                                 {
                                     rect.X = OrginLocationX1 + OffsetX;
@@ -675,7 +674,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             }
                             if (rect.areaType == AreaType.PointRecRight)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY2)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY2)) &&
                                     ((OrginLocationX2 - OrginLocationX1 + OffsetX) > 0))
                                 {
                                     rect.Width = OrginLocationX2 - OrginLocationX1 + OffsetX;
@@ -683,7 +682,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             }
                             if (rect.areaType == AreaType.PointRecBottom)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX2, OrginLocationY2 + OffsetY)) &&
+                                if (IsInImageFrame(new Point(OrginLocationX2, OrginLocationY2 + OffsetY)) &&
                                     ((OrginLocationY2 - OrginLocationY1 + OffsetY) > 0))
                                 {
                                     rect.Height = OrginLocationY2 - OrginLocationY1 + OffsetY;
@@ -693,8 +692,8 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                             // corners stay in the image frame. Width and Height are kept.
                             if (rect.areaType == AreaType.Move)
                             {
-                                if (IsInvalidArea(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
-                                    IsInvalidArea(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
+                                if (IsInImageFrame(new Point(OrginLocationX1 + OffsetX, OrginLocationY1 + OffsetY)) &&
+                                    IsInImageFrame(new Point(OrginLocationX2 + OffsetX, OrginLocationY2 + OffsetY)))
                                 {
                                     rect.X = OrginLocationX1 + OffsetX;
                                     rect.Y = OrginLocationY1 + OffsetY;
@@ -845,7 +844,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                     // GetIndex returns null when the pool is empty. Then no shape is created,
                     // which caps the canvas at 10 points, 4 lines and 4 rectangles.
                     int? index = GetIndex(ObjType.PointType);
-                    if (index != null && IsInvalidArea(point))
+                    if (index != null && IsInImageFrame(point))
                     {
                         Pointobj pointobj = new Pointobj((int)index, point.X, point.Y);
                         SelectObj = pointobj;
@@ -857,7 +856,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                     break;
                 case DrawType.DrawLine:
                     index = GetIndex(ObjType.LineType);
-                    if (index != null && IsInvalidArea(point))
+                    if (index != null && IsInImageFrame(point))
                     {
                         // A line starts with both ends on the click point, and its second end is
                         // marked as the active handle.
@@ -870,7 +869,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
                     break;
                 case DrawType.DrawRect:
                     index = GetIndex(ObjType.RectType);
-                    if (index != null && IsInvalidArea(point))
+                    if (index != null && IsInImageFrame(point))
                     {
                         // A rectangle starts as 1x1. IsDrawing makes OnMouseMove stretch it from
                         // the anchor and skips the hit-test below.
@@ -957,8 +956,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
         /// </summary>
         public Point ChangeXY(double pointX, double pointY)
         {
-            Point point;
-            point = default(Point);
+            Point point = default(Point);
 
             //计算原始图像比例值
             orginRatio = orginWidth / orginHeight;
@@ -992,8 +990,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
         /// </summary>
         public Point ReverseXY(double pointX, double pointY)
         {
-            Point point;
-            point = default(Point);
+            Point point = default(Point);
 
             //计算原始图像比例值
             orginRatio = orginWidth / orginHeight;
@@ -1003,17 +1000,17 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
             {
                 point.Y = pointY * orginHeight / actuaHeight;
 
-                double actuaHeight1 = actuaHeight * orginRatio;
+                double actuaWidth1 = actuaHeight * orginRatio;
 
-                point.X = (pointX - (actuaWidth - actuaHeight1) / 2) * orginWidth / actuaHeight1;
+                point.X = (pointX - (actuaWidth - actuaWidth1) / 2) * orginWidth / actuaWidth1;
             }
             else
             {
                 point.X = pointX * orginWidth / actuaWidth;
 
-                double actuaWidth1 = actuaWidth / orginRatio;
+                double actuaHeight1 = actuaWidth / orginRatio;
 
-                point.Y = (pointY - (actuaHeight - actuaWidth1) / 2) * orginHeight / actuaWidth1;
+                point.Y = (pointY - (actuaHeight - actuaHeight1) / 2) * orginHeight / actuaHeight1;
             }
 
             return point;
@@ -1064,7 +1061,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
         /// <summary>
         /// True when the point lies inside the image frame computed on resize, edges included.
         /// </summary>
-        public bool IsInvalidArea(Point point)
+        public bool IsInImageFrame(Point point)
         {
             Rect rect = new Rect(ValidRectPoint1, ValidRectPoint2);
            
@@ -1109,8 +1106,7 @@ DependencyProperty.Register("SelectObj", typeof(Baseobj), typeof(objCanvas), new
             pTaskAddr = udataIndex;
             dataByte.AddRange(BitConverter.GetBytes(pTaskAddr));
 
-            BaseInfo baseInfo;
-            baseInfo = default(BaseInfo);
+            BaseInfo baseInfo = default(BaseInfo);
             // 有效数据的个数
             baseInfo.point = udataIndex;
             // Count is the number of non-empty shape kinds, from 0 to 3, not the number of shapes.

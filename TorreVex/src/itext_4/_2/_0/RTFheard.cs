@@ -56,7 +56,7 @@ namespace itext_4._2._0
                 // ambient temperature and humidity. Only emissivity and distance come from each
                 // measurement object.
                 IRMeterLibrary.IR160struct.IR_Header_t irHeader = irbox.IRImageLibrary.IRHeader;
-                int[,] m_iColorArray = irbox.IRImageLibrary.ColorArray;
+                int[,] colorArray = irbox.IRImageLibrary.ColorArray;
                 List<DrawIRObj.IRPointObj> list_IRPoit = irbox.ListPoint;
                 List<DrawIRObj.IRLineObj> list_IRLine = irbox.ListLine;
                 List<DrawIRObj.IRRectObj> list_IRRect = irbox.ListRect;
@@ -110,8 +110,7 @@ namespace itext_4._2._0
                     table1.AddCell(new Cell(img));
                     foreach (DrawIRObj.IRLineObj item in list_IRLine)
                     {
-                        DrawIRObj.IRLineObj irbase = item;
-                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, irbase), System.Drawing.Imaging.ImageFormat.Jpeg));
+                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, item), System.Drawing.Imaging.ImageFormat.Jpeg));
                         img1.ScaleToFit(250f, 200f);
                         table1.AddCell(new Cell(img1));
                     }
@@ -119,7 +118,7 @@ namespace itext_4._2._0
                     {
                         // The area chart also takes the color array, while the line chart overload
                         // takes only the picture box and the line.
-                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, item, m_iColorArray), System.Drawing.Imaging.ImageFormat.Jpeg));
+                        Image img1 = Image.GetInstance(ImageBytes(Graph(irbox, item, colorArray), System.Drawing.Imaging.ImageFormat.Jpeg));
                         img1.ScaleToFit(250f, 200f);
                         table1.AddCell(new Cell(img1));
                     }
@@ -206,28 +205,27 @@ namespace itext_4._2._0
 
                         foreach (DrawIRObj.IRLineObj item in list_IRLine)
                         {
-                            DrawIRObj.IRLineObj irbase = item;
-                            table3.AddCell(new Phrase(string.Format("{0} {1}", strLine, irbase.Index), Fontt(1)));
+                            table3.AddCell(new Phrase(string.Format("{0} {1}", strLine, item.Index), Fontt(1)));
                             // As with points, every branch adds exactly one cell so rows stay
                             // aligned. The average column has no show flag and is always printed.
-                            if (irbase.Tempobj.ShowMaxTemp || Templates.type == 2)
+                            if (item.Tempobj.ShowMaxTemp || Templates.type == 2)
                             {
-                                table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(irbase.Tempobj.MaxTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
+                                table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(item.Tempobj.MaxTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
                             }
                             else
                             {
                                 table3.AddCell(new Phrase(""));
                             }
-                            if (irbase.Tempobj.ShowMinTemp || Templates.type == 2)
+                            if (item.Tempobj.ShowMinTemp || Templates.type == 2)
                             {
-                                table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(irbase.Tempobj.MinTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
+                                table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(item.Tempobj.MinTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
                             }
                             else
                             {
                                 table3.AddCell(new Phrase(""));
                             }
-                            table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(irbase.Tempobj.AvgTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
-                            table3.AddCell(new Phrase(irbase.Tempobj.Eess.ToString("0.##"), Fontt(1)));
+                            table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp(item.Tempobj.AvgTemp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
+                            table3.AddCell(new Phrase(item.Tempobj.Eess.ToString("0.##"), Fontt(1)));
                             table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetTemp((int)irHeader.Ref_Temp).ToString("0.#"), Templates.TempUnit), Fontt(1)));
                             if (irHeader.Env == 0)
                                 table3.AddCell(new Phrase("-", Fontt(1)));
@@ -237,7 +235,7 @@ namespace itext_4._2._0
                                 table3.AddCell(new Phrase("-", Fontt(1)));
                             else
                                 table3.AddCell(new Phrase(string.Format("{0}%", irHeader.Humid), Fontt(1)));
-                            table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetLength(irbase.Tempobj.Dist).ToString("0.#"), Templates.LengthUnit), Fontt(1)));
+                            table3.AddCell(new Phrase(string.Format("{0}{1}", Templates.GetLength(item.Tempobj.Dist).ToString("0.#"), Templates.LengthUnit), Fontt(1)));
                         }
                         document.Add(table3);
                         document.Add(new Paragraph(" "));
