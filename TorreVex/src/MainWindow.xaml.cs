@@ -406,7 +406,7 @@ namespace TorreVex
             string[] names = (string[])c;
             foreach (string s in names)
             {
-                bool isOpen = false;
+                bool alreadyOpen = false;
                 // Tab items belong to the UI thread, so the comparison with the already open paths
                 // is marshalled. A path that is already open is skipped.
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
@@ -415,13 +415,13 @@ namespace TorreVex
                     {
                         if (item.Value.ToString() == s)
                         {
-                            isOpen = true;
+                            alreadyOpen = true;
                         }
                     }
                 }));
                 Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
                 {
-                    if (!isOpen)
+                    if (!alreadyOpen)
                     {
                         // TabPage does the real loading. IsOpen false means the file could not be
                         // read, and no tab is added.
